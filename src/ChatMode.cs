@@ -1,0 +1,7 @@
+/// <summary>
+/// How a story is presented.
+/// </summary>
+public enum ChatMode {
+    regular,
+    visual_novel
+};

@@ -1,0 +1,8 @@
+/// <summary>
+/// The in-game currencies.
+/// </summary>
+public enum CurrencyType {
+    Ticket,
+    Diamond,
+    AdToken,
+}

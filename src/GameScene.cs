@@ -1,0 +1,9 @@
+/// <summary>
+/// The top-level scenes.
+/// </summary>
+public enum GameScene {
+    Home,
+    VisualNovel,
+    Chat,
+    LightNovel
+}

@@ -1,0 +1,9 @@
+using Database;
+
+/// <summary>
+/// Selectable list of Language entries.
+/// </summary>
+public class LanguageList : UIListBase<Language>
+{
+    
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Selectable list of server names.
+/// </summary>
+public class ServerList : UIListBase<string>
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Horizontal placement. Center is included as a third option.
+/// </summary>
+public enum Side
+{
+    Left,
+    Right,
+    Center
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Where a tutorial description appears.
+/// </summary>
+public enum TutorialDescriptionPosition {
+    Top,
+    Bottom
+}

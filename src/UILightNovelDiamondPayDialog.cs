@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Confirmation dialog for a diamond payment; the confirm callback runs before the dialog closes.
+/// </summary>
+public class UILightNovelDiamondPayDialog : CloseUIEvent
+{
+	[SerializeField]
+	private UIText _titleText;
+
+	[SerializeField]
+	private UIText _diamondAmountText;
+
+	[SerializeField]
+	private ButtonManager _confirmButton;
+
+	public void Setup(string title, int diamondAmount, Action onConfirm)
+	{
+		if ((bool)_diamondAmountText)
+		{
+			((Text)_diamondAmountText).text = diamondAmount.ToString();
+		}
+		if ((bool)_confirmButton)
+		{
+			// Replacing rather than adding keeps a repeated Setup from firing onConfirm more than
+			// once per click.
+			_confirmButton.AddAndReplaceListener(delegate
+			{
+				onConfirm?.Invoke();
+				DoClose();
+			});
+		}
+		if ((bool)_titleText)
+		{
+			((Text)_titleText).text = ((Text)_titleText).text.Replace("{title}", title);
+		}
+	}
+}

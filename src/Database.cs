@@ -7,7 +7,6 @@ using Pritaza;
 using UnityEngine;
 using Application = UnityEngine.Device.Application;
 
-using Pritaza.Serialize;
 using UnityEngine.Rendering;
 using YamlDotNet.Serialization;
 using YamlDotNet.Serialization.NamingConventions;

@@ -9,7 +9,7 @@ using Dml.Console;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
-using Mission;
+using static Mission;
 
 #pragma warning disable CS1591
 

@@ -1,10 +1,8 @@
-using Checkpoint;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Dml.Auth.Gameindy;
 using Facebook.Unity;
 using Newtonsoft.Json;
-using News;
 using System;
 using System.Collections;
 using System.Collections.Generic;

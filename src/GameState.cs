@@ -1,5 +1,4 @@
-using Database;
-using Database.JsonConverter;
+using static Database;
 using Pritaza;
 using Reference;
 using System;

@@ -1,4 +1,4 @@
-using Database;
+using static Database;
 
 /// <summary>
 /// Selectable list of Language entries.

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Database;
+using static Database;
 using Dml.ImageUtility.Runtime;
 using Object = UnityEngine.Object;
 

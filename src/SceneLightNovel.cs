@@ -8,7 +8,7 @@ using static AssetsConfig;
 using static Database;
 using static Gameindy.Analytic.GameFirebase;
 using static NetworkHelper;
-using static RoomCommand;
+using RoomCommand;
 using static Utility;
 using Object = UnityEngine.Object;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using DML.Gameindy.Scripts;
 using UnityEngine;
 using static Utility;
-using static RoomCommand;
+using RoomCommand;
 using Entry = AssetsConfig.Entry;
 
 /// <summary>

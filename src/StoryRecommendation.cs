@@ -1,7 +1,7 @@
 using System;
 using UnityEngine.Networking;
 using UnityEngine;
-using Database;
+using static Database;
 using newsdata.main.app;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Database;
+using static Database;
 using DG.Tweening;
 using Dml.IAPAsync;
 using Dml.Serialization;

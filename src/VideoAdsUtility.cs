@@ -28,14 +28,14 @@ public static class VideoAdsUtility
         }
 
         RewardAds.Show(channel,
-            onRewarded: () => { param.onWatchAdsFinish?.Invoke(); },
-            onAdsDisplayed: () => { param.onStartShowAds?.Invoke(); },
-            onAdsShowSkip: () => { param.onSkip?.Invoke(); },
-            onAdsShowFailed: (string message) =>
+            onFinished: () => { param.onWatchAdsFinish?.Invoke(); },
+            onStarted: () => { param.onStartShowAds?.Invoke(); },
+            onSkipped: () => { param.onSkip?.Invoke(); },
+            onFailed: (string message) =>
             {
                 param.onAdsFailed?.Invoke();
                 Debug.LogWarning("[Ads] - show ads failed. msg:" + message);
             },
-            actionName: param.action);
+            action: param.action);
     }
 }

@@ -10,7 +10,7 @@ namespace Pritaza
 {
     public interface IAddressableBundle
     {
-        // Failures other than the first two end in "Failed"; callers show the name without it.
+        // Every failure but OriginalCatalogMissmatch ends in "Failed"; callers show the name without it.
         enum Status
         {
             Success,

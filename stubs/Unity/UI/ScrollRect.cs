@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect; positions come from the content and view rectangles,
-// a drag moves the content, and content out of bounds is put back at once (no elastic easing, no inertia).
+// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect; a drag moves the content, out-of-bounds content snaps back, no inertia.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -18,6 +18,16 @@ public class CheckpointCategory : MonoBehaviour
         public int savedSlotClickMode;
     }
 
+    /// <summary>
+    /// Values of SetupParam.savedSlotClickMode, handed to each saved slot: in Profile a slot offers
+    /// delete, in Replace the whole slot is clicked to overwrite it.
+    /// </summary>
+    public static class SavedSlotClickMode
+    {
+        public const int Profile = 0;
+        public const int Replace = 1;
+    }
+
     public struct UpdateParam
     {
         public Checkpoint.CheckpointData[] checkpointDatas;

@@ -7,7 +7,7 @@ using System;
 /// Runs at most one countdown per key on this object. Destroying the object stops them all, and
 /// their callbacks never fire.
 /// </summary>
-public class CountdownTimer2<T> : MonoBehaviour
+public class CountdownTimer2<T> : CountdownTimer
 {
     protected CountdownTimer2()
     { }

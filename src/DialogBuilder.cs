@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using UI;
-using UI.Share;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -282,7 +280,7 @@ public class DialogBuilder
         });
     }
 
-    public void NewPolicyDialog(Action onConfirm)
+    public void NewPolicyDialog(Action onConfirm = null)
     {
         // Seeds the acceptance flag with 0 the first time so that GetInt below has a stored value
         // to read.
@@ -372,7 +370,7 @@ public class DialogBuilder
         public string Content;
         public Action OnConfirm;
         public Action<int, string> OnResetToCheckpoint;
-        public CheckpointData[] checkpointDatas;
+        public Checkpoint.CheckpointData[] checkpointDatas;
     }
     public void NewSpendResourceDialog(ResetStoryParam param)
     {
@@ -406,7 +404,7 @@ public class DialogBuilder
             var uiState = noticeObj.GetComponent<UIFetalError>();
             if (uiState != null)
             {
-                uiState.Setup(content, onOk:()=> { 
+                uiState.Setup(content, callback:()=> { 
                     onConfirm?.Invoke(); 
                 });
             }
@@ -469,7 +467,7 @@ public class DialogBuilder
                             {
                                 // The server receives the Facebook user id together with the
                                 // current access token so that it can check the login.
-                                NetworkHelper.SendBindFacebook(graphObject["id"].ToString(), AccessToken.CurrentAccessToken.TokenString);
+                                NetworkHelper.SendBindFacebook(graphObject["id"].ToString(), Facebook.Unity.AccessToken.CurrentAccessToken.TokenString);
                             }
                         }
                         else

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Text;
-using Valtanor.Resource;
 using UnityEngine.UI;
 using Dml.Auth.Gameindy;
 using Coffee.Transition.EffectViews;
@@ -284,8 +283,8 @@ public class Game : MonoBehaviour, IDisposable
                             "cant-initial-addressables",
                             retry,
                             null,
-                            confirm: "ลองอีกครั้ง",
-                            close: "ยกเลิก");
+                            confirmBtnText: "ลองอีกครั้ง",
+                            cancelBtnText: "ยกเลิก");
                         return;
                     }
 
@@ -294,8 +293,8 @@ public class Game : MonoBehaviour, IDisposable
                         "cant-assign-entrypoint",
                         retry,
                         null,
-                        confirm: "ลองอีกครั้ง",
-                        close: "ยกเลิก");
+                        confirmBtnText: "ลองอีกครั้ง",
+                        cancelBtnText: "ยกเลิก");
                     return;
                     
                 });
@@ -2139,7 +2138,7 @@ public class Game : MonoBehaviour, IDisposable
 
     private void OnRecvUserOnlineComplete()
     {
-        NetworkHelper.SendUserEnterGameNew();
+        NetworkHelper.SendUserEnterGameNew(ABTestController.instance.GetABTestParams());
 
         GameFirebase.ABTestParam(ABTestController.DISABLE_TUTORIAL);
     }
@@ -2332,7 +2331,7 @@ public class Game : MonoBehaviour, IDisposable
                                 },
                                 onWatchAdsFinish = () =>
                                 {
-                                    UILoading.Show(null);
+                                    UILoading.Show();
                                 },
                             });
                         },
@@ -2342,7 +2341,7 @@ public class Game : MonoBehaviour, IDisposable
                 },
                 onCheckIn = () =>
                 {
-                    UILoading.Show(null);
+                    UILoading.Show();
                     NetworkHelper.SendCheckinV2(checkInIndex);
                 },
             });

@@ -1,6 +1,5 @@
 using System;
 using Valtanor;
-using UI.Network;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using static Database;
 using Pritaza;
-using Reference;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -27,6 +27,18 @@ public class MissionCategory
 
 	public bool IsExpired { get; private set; }
 
+	/// <summary>
+	/// remainTime is in seconds; the category counts it down on MonoBehaviourHelper and is expired
+	/// at 0.
+	/// </summary>
+	public MissionCategory(string name, int remainTime)
+	{
+		Name = name;
+		_remainTime = remainTime;
+		Missions = new Dictionary<int, Mission>();
+		MonoBehaviourHelper.Instance.StartCoroutine(CountdownTimer());
+	}
+
 	public bool HaveNotReceiveCompletedMission()
 	{
 		return Missions.Values.Any(m => m.Completed && !m.Received);

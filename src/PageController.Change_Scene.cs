@@ -29,6 +29,6 @@ public class ChangeSceneController
         string param = "{ \"" + UIName + "\": \"" + nameof(UI.Shop) + "\", \"" + ShopCategory + "\": \"" + shopCategory.ToString() + "\" }";
         // Scene 0 is SceneType.HOME.
         NetworkHelper.SendGotoSceneWithParams(0, param);
-        NetworkHelper.SendUpdateMissionProgress("open_shop");
+        NetworkHelper.SendUpdateMissionProgress("open_shop", 1);
     }
 }

@@ -32,8 +32,8 @@ public class RewardReceivedBatch
         // Passes itself as the close callback, so each dialog shows the next reward until the
         // queue is empty.
         dialogBuilder.NewRewardReceive(rewardId, ShowFirstQueue, new UIRewardReceive.Config {
-            showDiamondDetail = rewardId == (int) Database.RewardType.Diamond,
-            showTicketDetail = rewardId == (int) Database.RewardType.Ticket,
+            showDiamondDetail = rewardId == (int) UIDailyLogin.SlotRewardType.Diamond,
+            showTicketDetail = rewardId == (int) UIDailyLogin.SlotRewardType.Ticket,
             addToQueue = true
         });
     }

@@ -509,7 +509,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         chat.RemoveTyping(command.Avatar);
         chat.AddMessage(
             param,
-            command.Avatar.Equals("me") ? UIChat.Position.RIGHT : UIChat.Position.LEFT,
+            command.Avatar.Equals("me") ? UIChat.Position.Right : UIChat.Position.Left,
             name,
             GetAvatarSprite(command.Avatar, "Avatar"),
             text.Replace("{me}", state.PlayerName),
@@ -538,7 +538,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         }
 
         chat.AddSticker(
-            command.Avatar.Equals("me") ? UIChat.Position.RIGHT : UIChat.Position.LEFT,
+            command.Avatar.Equals("me") ? UIChat.Position.Right : UIChat.Position.Left,
             name,
             avatar,
             sticker,
@@ -564,7 +564,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         string name = GetCharacterName(command.Avatar, command.OverrideName);
         Sprite avatar = GetAvatarSprite(command.Avatar, "Avatar");
         Sprite image = state.StoryResourcePreloader.Get<Sprite>("Image", command.Image);
-        chat.AddImage(command.Avatar.Equals("me") ? UIChat.Position.RIGHT : UIChat.Position.LEFT, name, avatar, image, play, chatMode);
+        chat.AddImage(command.Avatar.Equals("me") ? UIChat.Position.Right : UIChat.Position.Left, name, avatar, image, play, chatMode);
 
         if (image && image.name.Equals("default") && !command.Image.Equals("default"))
         {
@@ -631,7 +631,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         // Kept so that a theme reload restores the background chosen by the story instead of the
         // theme's.
         lastSpriteByCommand = bgSprite;
-        chat.SetBG(bgSprite, state: state);
+        chat.SetBG(bgSprite, true, state: state);
 
         if (bgSprite && bgSprite.name.Equals("default") && !chatBG.BG.Equals("default"))
         {
@@ -1037,7 +1037,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                     pause = true;
                     this.chat.UpdateRoomButton();
                     state.DialogBuilder.NewSettingDialog(
-                        GameScene.CHAT,
+                        GameScene.Chat,
                         state.GameState,
                         new UISetting.Param
                         {
@@ -1387,7 +1387,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                 {
                     NetworkHelper.SendSaveCheckpoint((uint)state.GetStoryId());
                 },
-                onCancel: () =>
+                onClose: () =>
                 {
                     state.DialogBuilder.NewConfirmDialogWithNotShowAgain(new UIConfirm.SetupParam
                     {
@@ -1408,7 +1408,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                             foundCheckpoint = false;
                             ExitRoom();
                         }
-                    }, 1, "save_checkpoint", "บันทึกทุกครั้ง และไม่แสดงอีกวันนี้", usePref: true);
+                    }, 1, "save_checkpoint", "บันทึกทุกครั้ง และไม่แสดงอีกวันนี้", useCancelActionWhenNotShow: true);
                 },
                 confirmBtnText: "บันทึก",
                 cancelBtnText: "ยังก่อน");
@@ -1473,8 +1473,8 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                             title: "ปลดล็อกช่องเช็กพอยต์",
                             content: "คุณต้องการปลดล็อคช่องเช็กพอยต์ใช่หรือไม่",
                             onConfirm: SendUnlockAndSaveCheckpoint,
-                            buttonText: $"ปลดล็อกเลย {checkpoint.UnlockCost}",
-                            currencyType: GameType.CurrencyType.Diamond
+                            confirmBtnText: $"ปลดล็อกเลย {checkpoint.UnlockCost}",
+                            currency: GameType.CurrencyType.Diamond
                         );
                     }
                     else
@@ -1509,13 +1509,13 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                                             title: "แจ้งเตือน",
                                             content: "คุณต้องการซื้อจุดเช็กพอยต์เพิ่มหรือไม่",
                                             onConfirm: OnUnlockCheckpoint,
-                                            buttonText: $"ซื้อเลย {checkpoint.UnlockCost}",
-                                            currencyType: GameType.CurrencyType.Diamond
+                                            confirmBtnText: $"ซื้อเลย {checkpoint.UnlockCost}",
+                                            currency: GameType.CurrencyType.Diamond
                                         );
                                     },
                                     confirmBtnText = "แทนที่จุดเช็กพอยต์",
                                     cancelBtnText = "ซื้อจุดเช็กพอยต์เพิ่ม"
-                                }, 1, "replace_checkpoint", "บันทึกทุกครั้ง และไม่แสดงอีกวันนี้");
+                                }, 1, "replace_checkpoint", "บันทึกทุกครั้ง และไม่แสดงอีกวันนี้", false);
                             }
 
                             void OnUnlockCheckpoint()
@@ -1544,7 +1544,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                                 onAddClick = ConfirmUnlockCheckpoint,
                                 onSavedSlotClick = ReplaceCheckpoint
                             }, onClose: null,
-                            onOpen: (ui) =>
+                            callback: (ui) =>
                             {
                                 // Kept so later steps can close the full-slot dialog once a
                                 // request is sent.
@@ -1597,25 +1597,25 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
             }
 
             RewardAds.Show(RewardAds.AdsChannel.EnterStory, 
-                onAdsFinished: () =>
+                onFinished: () =>
                 {
                     callback?.Invoke("finished");
                 },
-                onAdsShow: null,
-                onAdsClosed: () =>
+                onStarted: null,
+                onClosed: () =>
                 {
                     callback?.Invoke("closed");
                 },
-                onAdsSkipped: () =>
+                onSkipped: () =>
                 {
                     callback?.Invoke("skipped");
                 },
-                onAdsFailed: (string message) =>
+                onFailed: (string message) =>
                 {
                     state.DialogBuilder.NewNoticeDialog("ดูวิดีโอไม่สำเร็จ\nโปรดลองใหม่ภายหลัง", "", null);
                     callback?.Invoke("failed");
                 },
-                result: $"enter_story/{language}/{story_id}"
+                action: $"enter_story/{language}/{story_id}"
             );
         }
 

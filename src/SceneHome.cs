@@ -2359,10 +2359,10 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                 else
                 {
                     dialogBuilder.NewChooseReadCurrencyDialog(gameState, cost, ads, wallet.GetAdsReadStoryTokenMax(), gameState.GetAdsReadTokenRegenTimer(), 
-                        onPlayTickets: () =>
+                        onTicket: () =>
                         {
                             NetworkHelper.SendRequestReadCheckCurrencyWithLanguage((uint)chapterData.StoryId, language);
-                        }, onPlayAds: () =>
+                        }, onAds: () =>
                         {
                             // Ad-read tokens must cover the full cost, just as tickets would.
                             if (ads >= cost)
@@ -3638,7 +3638,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         try
         {
             var adsNotify = notification.GetData(Const.SHOP_VIDEO_ADS_NOTI_KEY);
-            var param = adsNotify != null ? JsonUtility.FromJson<ShopNoticeValueLeftData>(adsNotify.Param) : null;
+            var param = adsNotify != null ? JsonUtility.FromJson<ShopNoticeValueLeftData>(adsNotify.Param) : default;
         }
         catch (Exception)
         {

@@ -5,7 +5,6 @@ using DML.Gameindy.Scripts;
 using UnityEngine;
 using static Utility;
 using RoomCommand;
-using Entry = AssetsConfig.Entry;
 
 /// <summary>
 /// Scene state for one light-novel episode, built before the scene loads and handed to

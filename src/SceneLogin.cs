@@ -76,7 +76,7 @@ public class SceneLogin : MonoBehaviour, ISceneStateReceiver<SceneLoginState>
         }
 
         this.state.GameState.ClearDailyLogin();
-        this.state.GameState.SetMissionContainer();
+        this.state.GameState.SetMissionContainer(null);
         // Reads the property only for its getter side effect; the value is discarded.
         _ = this.state.InAppUpdate;
     }
@@ -128,38 +128,38 @@ public class SceneLogin : MonoBehaviour, ISceneStateReceiver<SceneLoginState>
                 // Apple login creates no blocking overlay, so success and error only remove an
                 // overlay left by an earlier attempt.
                 this.state.DoLogin.Invoke(
-                    type: Pritaza.Login.AuthenticatorType.Apple,
-                    success: this.DestroyBlocking,
-                    error: this.DestroyBlocking,
-                    warning: this.LoginErrorDialog);
+                    arg1: Pritaza.Login.AuthenticatorType.Apple,
+                    arg2: this.DestroyBlocking,
+                    arg3: this.DestroyBlocking,
+                    arg4: this.LoginErrorDialog);
             },
             SupportLine = Pritaza.LineLogin.IsSupport(),
             OnLineLogin = () =>
             {
                 this.blocking = Utility.CreateBlockingScreen();
                 this.state.DoLogin.Invoke(
-                    type: Pritaza.Login.AuthenticatorType.Line,
-                    success: this.DestroyBlocking,
-                    error: this.DestroyBlocking,
-                    warning: this.LoginErrorDialog);
+                    arg1: Pritaza.Login.AuthenticatorType.Line,
+                    arg2: this.DestroyBlocking,
+                    arg3: this.DestroyBlocking,
+                    arg4: this.LoginErrorDialog);
             },
             OnGameIndyIDLogin = () =>
             {
                 this.blocking = Utility.CreateBlockingScreen();
                 this.state.DoLogin.Invoke(
-                    type: Pritaza.Login.AuthenticatorType.Gameindy,
-                    success: this.DestroyBlocking,
-                    error: this.DestroyBlocking,
-                    warning: this.LoginErrorDialog);
+                    arg1: Pritaza.Login.AuthenticatorType.Gameindy,
+                    arg2: this.DestroyBlocking,
+                    arg3: this.DestroyBlocking,
+                    arg4: this.LoginErrorDialog);
             },
             OnGoogleLogin = () =>
             {
                 this.blocking = Utility.CreateBlockingScreen();
                 this.state.DoLogin.Invoke(
-                    type: Pritaza.Login.AuthenticatorType.Google,
-                    success: this.DestroyBlocking,
-                    error: this.DestroyBlocking,
-                    warning: (string error) => {
+                    arg1: Pritaza.Login.AuthenticatorType.Google,
+                    arg2: this.DestroyBlocking,
+                    arg3: this.DestroyBlocking,
+                    arg4: (string error) => {
                         this.LoginErrorDialog("เข้าสู่ระบบล้มเหลว (error code: " + error + ")");
                     });
             },

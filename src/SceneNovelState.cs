@@ -248,7 +248,7 @@ public class SceneNovelState : ISceneState
         var currency = GameState.GetWallet();
         if (uiEndRoom != null)
         {
-            uiEndRoom.UpdateAds((uint)currency.GetAdsReadStoryToken(), (uint)currency.GetAdsReadStoryTokenMax());
+            uiEndRoom.UpdateAds(currency.GetAdsReadStoryToken(), currency.GetAdsReadStoryTokenMax());
             uiEndRoom.UpdateAdsTimer(GameState.GetAdsReadTokenRegenTimer());
         }
     }
@@ -509,7 +509,7 @@ public class SceneNovelState : ISceneState
                             checkpointDatas = checkpoint.Data,
                             addSlotCost = checkpoint.UnlockCost,
                             slotCount = checkpoint.SlotCount,
-                            savedSlotClickMode = (int)CheckpointCategory.ClickMode.Replace,
+                            savedSlotClickMode = CheckpointCategory.SavedSlotClickMode.Replace,
                             enableEmptyClick = false,
                             showAddSlot = true,
                             onAddClick = () =>

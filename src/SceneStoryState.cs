@@ -91,10 +91,10 @@ public class SceneStoryState : ISceneState
     // Other statuses leave it unchanged.
     switch (ProgressionData.Type)
     {
-      case StoryContent.StoryStatus.Started:
+      case StoryContent.StoryStatus.ToBeContinue:
         Utility.UpdateLastReadToBeContinueStory(param.UserId, (int)param.StoryId, DateTime.Now, true);
         break;
-      case StoryContent.StoryStatus.Finished:
+      case StoryContent.StoryStatus.Complete:
         Utility.UpdateLastReadToBeContinueStory(param.UserId, (int)param.StoryId, DateTime.Now, true);
         break;
     }

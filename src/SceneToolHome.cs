@@ -345,7 +345,7 @@ public class SceneToolHome : MonoBehaviour, ISceneStateReceiver<SceneToolHomeSta
                                     // none of these falls to "mini_cg" and is then read with that
                                     // key.
                                     var type = collect.ContainsKey("image") ? "image" : collect.ContainsKey("cg") ? "cg" : "mini_cg";
-                                    var imageType = type.Equals("cg") ? AssetsConfig.ImageWithThumb.ImageType.cg : type.Equals("image") ? AssetsConfig.ImageWithThumb.ImageType.internet_image : AssetsConfig.ImageWithThumb.ImageType.mini_cg;
+                                    var imageType = type.Equals("cg") ? AssetsConfig.ImageWithThumb.ImageType.BACKGROUND : type.Equals("image") ? AssetsConfig.ImageWithThumb.ImageType.IMAGE : AssetsConfig.ImageWithThumb.ImageType.MINICG;
                                     options.Add(new UIGallery2.GalleryParam
                                     {
                                         Callback = () => UIZoomImage.New(collect[type].ToString(), imageType, _assetsLoader),

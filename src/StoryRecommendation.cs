@@ -2,7 +2,6 @@ using System;
 using UnityEngine.Networking;
 using UnityEngine;
 using static Database;
-using newsdata.main.app;
 
 /// <summary>
 /// Requests up to n recommended story ids for one story and turns them into a category row, and

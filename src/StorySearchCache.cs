@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using newsdata.main.app;
 
 /// <summary>
 /// In-memory result cache per query plus a 20-slot search history stored in PlayerPrefs.

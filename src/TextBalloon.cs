@@ -116,7 +116,7 @@ public class TextBalloon : MonoBehaviour {
             _Text.fontSize,
             _Text.fontStyle,
             scaleFactor: _Text.GetComponentInParent<Canvas>().scaleFactor,
-            resizeTextForBestFit: _Text.resizeTextForBestFit
+            noAutoEnter: _Text.resizeTextForBestFit
         );
         _Text.text = newText;
 
@@ -222,7 +222,7 @@ public class TextBalloon : MonoBehaviour {
             tmp_Text.font,
             (int)Mathf.CeilToInt(tmp_Text.fontSize),
             tmp_Text.textStyle,
-            tmp_Text.GetComponentInParent<Canvas>().scaleFactor
+            tmp_Text.GetComponentInParent<Canvas>().scaleFactor, false, default
         );
 
         tmp_Text.text = newText;

@@ -50,7 +50,7 @@ public class TextGameServer : MonoBehaviour
             }
             else
             {
-                this.adsTimer.SetupTimer(CountdownTimerUI.TimerType.Digital3, time, this.adsRegenText, format: "", texInactive: "Test ads regen:");
+                this.adsTimer.SetupTimer(CountdownTimerUI.TimerType.Digital3, time, this.adsRegenText, timeOutText: "", descTime: "Test ads regen:");
                 this.adsTimer.OnTimeEmpty.AddListener(() =>
                 {
                     // Clears the regen label when the countdown reaches zero.

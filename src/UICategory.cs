@@ -147,7 +147,7 @@ public class UICategory : MonoBehaviour
     {
         if (lazyLoad != null)
         {
-            lazyLoad.SetReady();
+            lazyLoad.SetReady(true);
         }
     }
 

@@ -549,14 +549,14 @@ public class UIChat : MonoBehaviour
         switch(position)
         {
             case Position.Left:
-                if (chatMode == ChatMode.NORMAL)
+                if (chatMode == ChatMode.regular)
                 {
                     return Instantiate(Resources.Load<GameObject>(MessageLeftPath), parent).GetComponent<UIChatMessage>();
                 }
                 return Instantiate(Resources.Load<GameObject>(VN_MessageLeftPath), parent).GetComponent<UIChatMessage>();
             
             case Position.Right:
-                if (chatMode == ChatMode.NORMAL)
+                if (chatMode == ChatMode.regular)
                 {
                     return Instantiate(Resources.Load<GameObject>(MessageRightPath), parent).GetComponent<UIChatMessage>();
                 }
@@ -757,7 +757,7 @@ public class UIChat : MonoBehaviour
 
         public ChatBubbleDecors(RoomResourcePreloader resourcePreloader, AssetsConfig.ChatThemeData themeData, Side side)
         {
-            AssetsConfig.ChatThemeData.BubbleDecoration decor = side == Side.Me ? themeData.Bubbles.MeBubble.Decoration : themeData.Bubbles.OtherBubble.Decoration;
+            AssetsConfig.ChatThemeData.BubbleDecoration decor = side == Side.Right ? themeData.Bubbles.MeBubble.Decoration : themeData.Bubbles.OtherBubble.Decoration;
 
             TopLeft = resourcePreloader.Get<Sprite>("TopLeft", decor.TopLeft);
             TopRight = resourcePreloader.Get<Sprite>("TopRight", decor.TopRight);

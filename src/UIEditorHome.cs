@@ -104,8 +104,8 @@ public class UIEditorHome : MonoBehaviour
                 collectionButton.Setup(
                     name: collParam.Name, 
                     count: collectionCount, 
-                    loadSprite: collParam.LoadImage, 
-                    onClick: () =>
+                    loadImage: collParam.LoadImage, 
+                    callback: () =>
                     {
                         // Gallery data is fetched when the button is clicked, before the fade, not
                         // when it is built.
@@ -122,7 +122,7 @@ public class UIEditorHome : MonoBehaviour
                             }
                             collParam.Callback?.Invoke();
                         });
-                    });
+                    }, new(false, 0));
             }
         }
 

@@ -371,7 +371,7 @@ public class UIHomeMenu : MonoBehaviour {
                 playerStorySelector.SetSelectPage(
                     storyMenuParam.IsFree ? 0 :
                     ads > 0 ? 3 :
-                    param.Cost.currency == CurrencyType.Coin ? 1 : 2);
+                    param.Cost.currency == CurrencyType.Ticket ? 1 : 2);
             }
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using ButtonManagerExtension;
 using UnityEngine;
 
 public class UIHomeMiniMenu : MonoBehaviour {

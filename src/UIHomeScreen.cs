@@ -467,9 +467,9 @@ public class UIHomeScreen : MonoBehaviour
                 //---------------------------------------------------------------------------------------------------
                 if (homeHeader)
                 {
-                    homeHeader.SetEnableFadeCurrency(targetState: true);
-                    homeHeader.SetIsEnableFadeIcon(active: true);
-                    homeHeader.SetIsEnableFadeImage(active: true);
+                    homeHeader.SetEnableFadeCurrency(value: true);
+                    homeHeader.SetIsEnableFadeIcon(value: true);
+                    homeHeader.SetIsEnableFadeImage(value: true);
                     homeHeader.SetActiveStoryCategoryList(active: false);
                     // เซ็ต ปุ่ม ที่ มุม ซ้าย บน as new back อ่ะ 
                     homeHeader.SetBackButtonImage(UIHomeHeader.HeaderButtonType.Back);
@@ -790,7 +790,7 @@ public class UIHomeScreen : MonoBehaviour
                         // again keeps its alpha.
                         if (currentPage != page)
                         {
-                            homeHeader.SetHeaderAlpha(alphaTop: 0f, alphaMiddle: 0f, alphaTitle: 1f, alphaColumn: 0f, fadeTween: true);
+                            homeHeader.SetHeaderAlpha(logoAlpha: 0f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f, blockRaycast: true);
                         }
                         homeHeader.SetActiveStoryCategoryList(false);
                     }
@@ -800,7 +800,7 @@ public class UIHomeScreen : MonoBehaviour
                 case Pages.Profile:
                     if (homeHeader)
                     {
-                        homeHeader.SetHeaderAlpha(alphaTop: 1f, alphaMiddle: 1f, alphaTitle: 0f, alphaColumn: 1f, fadeTween: true);
+                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 1f, iconAlpha: 0f, currencyAlpha: 1f, blockRaycast: true);
                         homeHeader.SetActiveStoryCategoryList(false);
                     }
                     break;
@@ -812,7 +812,7 @@ public class UIHomeScreen : MonoBehaviour
                         homeHeader.SetIsEnableFadeImage(true);
                         homeHeader.SetIsEnableFadeLogo(true);
                         homeHeader.SetActiveStoryCategoryList(false);
-                        homeHeader.SetHeaderAlpha(alphaTop: 1f, alphaMiddle: 0f, alphaTitle: 1f, alphaColumn: 0f, fadeTween: true);
+                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f, blockRaycast: true);
                     }
                     break;
             }

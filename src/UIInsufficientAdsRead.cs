@@ -16,7 +16,7 @@ public class UIInsufficientAdsRead : CloseUIEvent
         if (_ticketUseBtn != null)
         {
             // Replaces the listener so reopening does not run an earlier ticket action too.
-            _ticketUseBtn.AddAndReplaceListener(code: onTicketUse);
+            _ticketUseBtn.AddAndReplaceListener(callback: onTicketUse);
         }
     }
 }

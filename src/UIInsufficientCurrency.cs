@@ -50,26 +50,26 @@ public class UIInsufficientCurrency : CloseUIEvent
         {
             // AddListener, not replace: each Setup on the same instance adds another handler, so
             // one tap runs every stored action.
-            openShop.AddListener(code: () =>
+            openShop.AddListener(callback: () =>
             {
                 param.OnOpenShop?.Invoke();
-                DoClose(callback: null);
+                DoClose(onFadeOutFinished: null);
             });
         }
 
         if (purchase != null)
         {
-            purchase.AddListener(code: () =>
+            purchase.AddListener(callback: () =>
             {
                 param.OnPurchase?.Invoke();
-                DoClose(callback: null);
+                DoClose(onFadeOutFinished: null);
             });
         }
 
         if (closeShop)
         {
             // Cancel only runs the callback and does not close, unlike the other two buttons.
-            closeShop.AddAndReplaceListener(code: () =>
+            closeShop.AddAndReplaceListener(callback: () =>
             {
                 param.OnCancelShop?.Invoke();
             });
@@ -78,9 +78,9 @@ public class UIInsufficientCurrency : CloseUIEvent
         if (purchaseSelecter != null)
         {
             // Always opens on the first purchase page no matter what was last shown.
-            purchaseSelecter.SetSelectPage(pageIndex: 0);
+            purchaseSelecter.SetSelectPage(page: 0);
         }
 
-        AddCleanupEvent(closure: param.Cleanup);
+        AddCleanupEvent(f: param.Cleanup);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Config.General;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -17,7 +16,7 @@ public class UILanguageButton : MonoBehaviour
     {
         if (_flagImage)
         {
-            _flagImage.LoadImage(load: loadFlag);
+            _flagImage.LoadImage(loadImage: loadFlag);
         }
 
         if (_toggle)

@@ -3,8 +3,6 @@ using Dml.Event;
 using UnityEngine;
 using UnityEngine.UI;
 using Pritaza.UIKit;
-using GameEventSystem;
-using GameEventSystem.EventDialog;
 
 public class UIResetStory : CloseUIEvent
 {

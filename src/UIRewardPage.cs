@@ -244,7 +244,7 @@ public class UIRewardPage : MonoBehaviour
             var slot = _dailyLoginUI.GetSlot(index);
             if (slot)
             {
-                slot.Stamp();
+                slot.Stamp(0, null);
             }
         }
     }

@@ -208,13 +208,13 @@ public class UIStoryEpisodeIndex : MonoBehaviour
         // The slot is clamped so an index past the end of a short last page picks that page's last
         // episode.
         var currentParam = episodeParamList[Mathf.Clamp((index % episodePerPage), 0, episodeParamList.Count - 1)];
-        currentParam.status = isLastIndex ? StoryEpisodeDisplay.Status.COMPLETED : StoryEpisodeDisplay.Status.CURRENT;
+        currentParam.status = isLastIndex ? StoryEpisodeDisplay.Status.READ : StoryEpisodeDisplay.Status.CURRENT;
         playCurrentEpisodeAction = currentParam.onClicked;
         currentEpisodeName = currentParam.episodeName;
 
         param.overrideChapterData?.Invoke(currentParam.episodeName
             , currentParam.readCost
-            , (StoryContent.RoomStatus)(currentParam.status == StoryEpisodeDisplay.Status.CURRENT ? 0 : currentParam.status == StoryEpisodeDisplay.Status.COMPLETED ? 2 : 3));
+            , (StoryContent.RoomStatus)(currentParam.status == StoryEpisodeDisplay.Status.CURRENT ? 0 : currentParam.status == StoryEpisodeDisplay.Status.READ ? 2 : 3));
 
         // Writes the copy back because EpisodeParam is a struct. The override reaches only this
         // page list, not _episodeParams.
@@ -259,7 +259,7 @@ public class UIStoryEpisodeIndex : MonoBehaviour
             {
                 var episodeParam = param[i];
                 obj.gameObject.SetActive(true);
-                obj.Setup(episodeParam.episodeName, episodeParam.readCost, episodeParam.status, episodeParam.onClicked);
+                obj.Setup(episodeParam.episodeName, episodeParam.readCost, episodeParam.status, episodeParam.onClicked, true);
             }
             else
             {

@@ -153,7 +153,7 @@ public class UITutorial : MonoBehaviour
             }
 
             // Set properties
-            if (data.setPositionType == SetPositionType.Offset)
+            if (data.setPositionType == SetPositionType.Add)
             {
                 // The notch offset is only applied in Offset mode.
                 instanceRT.anchoredPosition = originObj != null ? originObj.anchoredPosition + data.position + notchOffset : data.position + notchOffset;

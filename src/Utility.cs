@@ -286,7 +286,7 @@ public static class Utility
                     {
                         // The profile request is only started here. apiCallback gets the result
                         // later, and onComplete runs right away without waiting for it.
-                        FB.API("/me?fields=id,first_name,middle_name,last_name,gender&access_token=" + AccessToken.CurrentAccessToken.TokenString, HttpMethod.GET, apiCallback);
+                        FB.API("/me?fields=id,first_name,middle_name,last_name,gender&access_token=" + Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, HttpMethod.GET, apiCallback);
                         onComplete?.Invoke();
                     }
                     else
@@ -302,7 +302,7 @@ public static class Utility
         }
         else
         {
-            FB.API("/me?fields=id,first_name,middle_name,last_name,gender&access_token=" + AccessToken.CurrentAccessToken.TokenString, HttpMethod.GET, apiCallback);
+            FB.API("/me?fields=id,first_name,middle_name,last_name,gender&access_token=" + Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, HttpMethod.GET, apiCallback);
             onComplete?.Invoke();
         }
     }

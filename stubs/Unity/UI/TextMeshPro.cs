@@ -76,6 +76,8 @@ namespace TMPro
 
         public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
+        public float lineSpacing { get; set; }
+        public float wordWrappingRatios { get; set; } = 0.4f;
         public TMP_Style textStyle { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public Vector4 margin { get; set; }

@@ -939,6 +939,7 @@ public class Game : MonoBehaviour, IDisposable
         receiver.OnUpdateAdsReadTokenTimeMax += OnRecvUpdateAdsReadTokenRegenTimeMax;
         receiver.OnUserContinueReadCount += OnRecvUserContinueReadCount;
         receiver.OnStorySearchRecommend += OnRecvStorySearchRecommend;
+        receiver.OnStorySearchResult += (query, result) => gameState.GetStorySearchCache().Add(query, result);
         receiver.OnCheckpoint += OnRecvCheckpointData;
         receiver.OnMailBoxData += OnRecvMailData;
         receiver.OnMailDeleteData += OnRecvMailDelete;

@@ -687,7 +687,7 @@ public class GameState
 
     public DateTime? GetNoAdsTimer()
     {
-        return System.DateTime.Now;
+        return noAdsTimer.GetValue();
     }
 
     public void SubscribeStoryPassCooldownTimer(int StoryId, Subscriber<StoryContent.StoryPassCooldownTimerData> v)
@@ -1177,6 +1177,38 @@ public class GameState
     #endregion
 
     #region Initialize
+    public GameState()
+    {
+        var types = Enum.GetValues(typeof(GameType.CurrencyType)).Cast<GameType.CurrencyType>().ToArray();
+        currency = new PubSubValue<uint>[2, types.Length];
+        for (int i = 0; i < currency.Length; i++) currency[i / types.Length, i % types.Length] = new PubSubValue<uint>(0);
+        onCurrencyUpdate = types.ToDictionary(t => t, t => new CurrencyEvent());
+        onMaxCurrencyUpdate = types.ToDictionary(t => t, t => new CurrencyEvent());
+        userId = new PubSubValue<int>(0);
+        ticketRegenTimer = new PubSubValue<DateTime?>(null);
+        adsReadTokenRegenTimer = new PubSubValue<DateTime?>(null);
+        ticketRegenTimerMax = new PubSubValue<int>(0);
+        profileData = new PubSubValue<ProfileData>(null);
+        completedStoryCount = new PubSubValue<int>(0);
+        favoriteStoryCount = new PubSubValue<int>(0);
+        inboxUnreadCount = new PubSubValue<int>(0);
+        videoAdsCooldownTimer = new PubSubValue<DateTime?>(null);
+        videoAdsShopTimer = new PubSubValue<DateTime?>(null);
+        referralGiftTimer = new PubSubValue<DateTime?>(null);
+        noAdsTimer = new PubSubValue<DateTime?>(null);
+        invitedPerson = new PubSubValue<uint>(0);
+        cspMsgCount = new PubSubValue<uint>(0);
+        storyPassCooldownTimer = new Dictionary<int, PubSubValue<StoryContent.StoryPassCooldownTimerData>>();
+        storyPassCountdownTimer = new Dictionary<string, CountdownTimer2<string>>();
+        storyPassDict = new Dictionary<int, StoryContent.StoryPassData>();
+        videoAdsShopDataList = new List<VideoAdsShopDataView.VideoAdsShopData>();
+        bindAccount = new bool[Enum.GetValues(typeof(GameType.BindAccounts)).Length];
+        promotionPurchaseData = new Dictionary<string, PromotionPurchaseData>();
+        promotionEndTimes = new Dictionary<string, DateTime>();
+        promotionNoticeMessage = new Dictionary<string, string>();
+        storySearchCache = new StorySearchCache();
+    }
+
     public void Initialize(string inviteReferralCode, Action onLogout)
     {
         this.inviteReferralCode = inviteReferralCode;

@@ -15,7 +15,7 @@ public class StorySearchCache
     public StoryPreview2[] Get(string query)
     {
         // ใน case นี้ เราสามารถ return ค่า [] ได้เลย เพราะเป็นค่าเดียวกับ query ที่ result ไม่มี
-        if (lastQuery.Contains(query) && isLastQueryEmpty)
+        if (query.Contains(lastQuery) && isLastQueryEmpty)
         {
             return new StoryPreview2[0];
         }
@@ -46,8 +46,8 @@ public class StorySearchCache
         }
 
         lastQuery = query;
-        // Remembered so a later query containing... only the last query's emptiness is tracked,
-        // not per entry.
+        // Remembered so a later query containing this one is known to be empty too; only the last
+        // query's emptiness is tracked, not per entry.
         isLastQueryEmpty = result.Length == 0;
     }
 
@@ -58,7 +58,7 @@ public class StorySearchCache
 
     /// <summary>
     /// History is a list kept in keys search_history_0..19, newest at 0. Each slot takes the
-    /// previous slot's value so entries move down one; a matching entry is deleted so it isn't
+    /// previous slot's value so entries move down one, down to a matching entry's slot, so it isn't
     /// stored twice.
     /// </summary>
     public static void SaveHistory(string storyName, int storyId, string storyImage)
@@ -76,10 +76,11 @@ public class StorySearchCache
 
             if (load.Equals(saveData))
             {
-                // When the entry was already at slot 0, the shift has already rewritten slot 0, so
-                // writing it again is skipped.
+                // The entry's slot takes the previous slot's value and the shift stops here; at slot 0
+                // that value is the entry itself, so writing it again is skipped.
                 needUpdateTop = i == 0;
-                PlayerPrefs.DeleteKey(key);
+                PlayerPrefs.SetString(key, temp);
+                break;
             }
             else if (string.IsNullOrEmpty(load) == false || string.IsNullOrEmpty(temp) == false)
             {

@@ -651,22 +651,21 @@ namespace RoomCommand
                     if (type != null && decodelist.TryGetValue(type, out var decoder))
                     {
                         var cms = decoder(commandDictionary, stringFilter);
-                        // The label stores i, the entry's position in the parsed YAML list. It is
-                        // not the position in commands, because label-only and rejected entries
-                        // add no command.
+                        // The label stores the position this command takes in commands, which
+                        // LocalStoryHelper indexes.
                         if (commandDictionary.ContainsKey("label"))
                         {
                             // Dictionary.Add throws on a key it already holds, so each label name
                             // may appear only once per script.
-                            labelIndexDict.Add(commandDictionary["label"].ToString(), i);
+                            labelIndexDict.Add(commandDictionary["label"].ToString(), commands.Count);
                         }
                         commands.Add(cms);
                     }
                     else if(commandDictionary.ContainsKey("type")&&commandDictionary["type"].ToString().Equals("empty"))
                     {
-                        // A label-only entry makes no command but still records its position, so a
-                        // goto can target it.
-                        labelIndexDict.Add(commandDictionary["label"].ToString(), i);
+                        // A label-only entry makes no command but records the next command's
+                        // position, so a goto can target it.
+                        labelIndexDict.Add(commandDictionary["label"].ToString(), commands.Count);
                     }
                     else
                     {

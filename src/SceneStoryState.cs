@@ -87,7 +87,7 @@ public class SceneStoryState : ISceneState
     this.StoryContent = new StoryContent(Convert.ToBoolean(param.Favorite));
     this.ProgressionData = new StoryContent.ProgressionData((StoryContent.StoryStatus)param.Summary.status, progress, (int)param.Summary.completed, param.Summary.ending_title, param.Summary.ending_subtitle, (int)param.ResetCost, Convert.ToBoolean(param.RequireEnding));
 
-    // Both Started and Finished stories update the last-read record with the current local time.
+    // Both ToBeContinue and Complete stories update the last-read record with the current local time.
     // Other statuses leave it unchanged.
     switch (ProgressionData.Type)
     {

@@ -40,7 +40,7 @@ public class LoadSmooth
         Receiver = receiver;
         Receiver.OnNovelDialog += OnRecvDialog;
         Receiver.OnChatDialog += OnRecvDialog;
-        Receiver.OnSceneHomeNewLobby += OnRecvSceneHome;
+        Receiver.OnSceneHomeWithLanguage += OnRecvSceneHome;
         Receiver.OnSceneStoryWithRecommendV5 += OnRecvSceneStoryWithRecommend;
     }
 
@@ -48,7 +48,7 @@ public class LoadSmooth
     {
         Receiver.OnNovelDialog -= OnRecvDialog;
         Receiver.OnChatDialog -= OnRecvDialog;
-        Receiver.OnSceneHomeNewLobby -= OnRecvSceneHome;
+        Receiver.OnSceneHomeWithLanguage -= OnRecvSceneHome;
         Receiver.OnSceneStoryWithRecommendV5 -= OnRecvSceneStoryWithRecommend;
     }
 
@@ -167,7 +167,7 @@ public class LoadSmooth
     /// <summary>
     /// Returning to home or the story lobby forgets everything, so the next scene load is fresh.
     /// </summary>
-    private void OnRecvSceneHome(HomeStoryData2 novelData)
+    private void OnRecvSceneHome(HomeStoryData3 novelData)
     {
 		Debug.Log("reset from recv scene home");
 		Reset();

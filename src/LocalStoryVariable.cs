@@ -8,7 +8,7 @@ using UnityEngine;
 public static class LocalStoryVariable
 {
     private static Dictionary<string, StoryVariableData> variables = new Dictionary<string, StoryVariableData>();
-    private static Action<string, int, bool> onVariableUpdated = (name, newValue, isNew) => {};
+    public static event Action<string, int, bool> onVariableUpdated = (name, newValue, isNew) => {};
 
     public static StoryVariableData Get(string name)
     {

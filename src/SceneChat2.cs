@@ -1336,8 +1336,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         state.Start(StartPlay);
     }
     /// <summary>
-    /// Handlers are added here and OnDestroy removes none of them, so they stay on the receiver as
-    /// long as it lives.
+    /// Handlers are added here and removed again in OnDestroy.
     /// </summary>
     private void SetupPacketReceiver()
     {
@@ -1808,7 +1807,8 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
 
     /// <summary>
     /// With a checkpoint pending, exit waits for the server's reply in
-    /// OnRecvCanSaveCheckpointResult. ignoreImageOnExit is not read.
+    /// OnRecvCanSaveCheckpointResult. The room's exit images play before leaving unless
+    /// ignoreImageOnExit is set.
     /// </summary>
     void ExitRoom(bool ignoreImageOnExit = false)
     {
@@ -1816,6 +1816,11 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         {
             UILoading.Show();
             NetworkHelper.SendCheckSaveCheckpoint((uint)state.GetStoryId());
+        }
+        else if (!ignoreImageOnExit && state.ImageOnExitList.Count != 0)
+        {
+            Instantiate(Resources.Load<GameObject>(UIBlackBGPath));
+            StartCoroutine(Utility.PlayImageOnExit(state.ImageOnExitList, DelayImageOnExit, () => ExitRoom(true), () => CommandForTest.OnImageOnExit()));
         }
         else
         {
@@ -1857,6 +1862,17 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
 
     private void OnDestroy()
     {
+        if (state.Receiver == null)
+            return;
+        state.Receiver.OnUpdateStoryCurrencies -= OnUpdateStoryCurrencies;
+        state.Receiver.OnUpdateDiamond -= OnUpdateDiamond;
+        state.Receiver.OnRequestReadWithInsufficientTicket -= OnRecvRequestReadWithInsufficientTicket;
+        state.Receiver.OnCurrentStoryId -= OnRecvStoryId;
+        state.Receiver.OnFeedbackRelation -= OnRecvFeedbackRelation;
+        state.Receiver.OnShowPlayNextDialog -= OnRecvShowPlayNextDialog;
+        state.Receiver.OnUpdateAdsReadToken -= OnUpdateAdsReadToken;
+        state.Receiver.OnCanSaveCheckpointResult -= OnRecvCanSaveCheckpointResult;
+        state.Receiver.OnSaveCheckpointResult -= OnRecvSaveCheckpointResult;
     }
 
 

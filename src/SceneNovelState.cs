@@ -174,9 +174,28 @@ public class SceneNovelState : ISceneState
             OnLog?.Invoke(log, close);
         };
 
+        if (Receiver != null)
+        {
+            Receiver.OnShowPlayNextDialog += OnRecvShowPlayNextDialog;
+            Receiver.OnRequestReadWithInsufficientTicket += OnRecvRequestReadWithInsufficientTicket;
+            Receiver.OnCanSaveCheckpointResult += OnRecvCanSaveCheckpointResult;
+            Receiver.OnSaveCheckpointResult += OnRecvSaveCheckpointResult;
+            Receiver.OnFeedbackRelation += OnRecvFeedbackRelation;
+            Receiver.OnUpdateDiamond += OnUpdateDiamond;
+            Receiver.OnUpdateAdsReadToken += OnUpdateAdsReadToken;
+            Receiver.OnUpdateStoryCurrencies += OnUpdateStoryCurrencies;
+        }
         cleanup += () =>
         {
-
+            if (Receiver == null) return;
+            Receiver.OnShowPlayNextDialog -= OnRecvShowPlayNextDialog;
+            Receiver.OnRequestReadWithInsufficientTicket -= OnRecvRequestReadWithInsufficientTicket;
+            Receiver.OnCanSaveCheckpointResult -= OnRecvCanSaveCheckpointResult;
+            Receiver.OnSaveCheckpointResult -= OnRecvSaveCheckpointResult;
+            Receiver.OnFeedbackRelation -= OnRecvFeedbackRelation;
+            Receiver.OnUpdateDiamond -= OnUpdateDiamond;
+            Receiver.OnUpdateAdsReadToken -= OnUpdateAdsReadToken;
+            Receiver.OnUpdateStoryCurrencies -= OnUpdateStoryCurrencies;
         };
         onSceneLoaded += () =>
         {
@@ -193,6 +212,13 @@ public class SceneNovelState : ISceneState
     /// </summary>
     private void SendExitRoom(ulong storyId)
     {
+        // A checkpoint reached in this room is offered first; the answers clear the flag and come back here.
+        if (foundCheckpoint && Receiver != null)
+        {
+            UILoading.Show();
+            NetworkHelper.SendCheckSaveCheckpoint((uint)storyId);
+            return;
+        }
         var storyCooldown = GameState.GetNoAdsTimer();
         if (storyCooldown == null || storyCooldown.Value.Ticks <= 0)
         {

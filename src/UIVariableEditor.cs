@@ -46,6 +46,8 @@ public class UIVariableEditor : UICloseable
     public void Setup(Param param)
     {
         AddCleanupEvent(param.onClose);
+        LocalStoryVariable.onVariableUpdated += OnUpdateVariable;
+        AddCleanupEvent(() => LocalStoryVariable.onVariableUpdated -= OnUpdateVariable);
 
         if (_avatarNameField != null)
         {

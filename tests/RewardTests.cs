@@ -1,19 +1,10 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class RewardTests : ShopAndRewardsTest
 {
-    // The scene's "Loading" overlay that UILoading.Show / Close expect.
-    private static void AddLoadingOverlay()
-    {
-        var overlay = new GameObject("Loading");
-        var loading = overlay.AddComponent<UILoading>();
-        typeof(UILoading).GetField("loadingObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loading, new GameObject("Spinner"));
-    }
-
     private void RecvDailyLogin(ulong index, ulong timeLeft, bool checkedIn, params ulong[] available) => Recv(12200, w =>
     {
         w.WriteLength(3);

@@ -259,3 +259,42 @@ public class StoryTests : EngineTest
         Assert.Equal("ep3b", reloaded.CurrentLabel);
     }
 }
+
+// A novel room's state as Game.OnRecvSceneNovel builds it, on the game's receiver.
+public class NovelRoomTests : ShopAndRewardsTest
+{
+    [Fact]
+    public void EndOfEpisodeReachesTheRoomUntilItsCleanup()
+    {
+        var overlay = AddLoadingOverlay();
+        var room = new SceneNovelState(new SceneNovelState.StateParam
+        {
+            GameState = State, Receiver = Game.GetReceiver(), Database = Game.GetDatabase(), ResourceLoader = Game.GetResourceLoader(),
+            DialogBuilder = Game.GetDialogBuilder(), IAP = Game.GetIAP(), RoomResourcePreloader = new RoomResourcePreloader(null, null), PreviousDialog = "", CurrentDialog = "",
+        });
+        void ShowPlayNext() => RecvLogged(1909, w => { w.WriteUint32(7); w.WriteVaryUlong(2); w.WriteVaryUlong(0); w.WriteUint8(0); });
+
+        UILoading.Show();
+        ShowPlayNext();
+        Assert.False(overlay.activeSelf);
+
+        room.Cleanup();
+        UILoading.Show();
+        ShowPlayNext();
+        Assert.True(overlay.activeSelf);
+    }
+
+    [Fact]
+    public void HomeForgetsTheLastRoomState()
+    {
+        var receiver = new DelegateReceiver();
+        var smooth = new LoadSmooth();
+        smooth.setup(receiver);
+        var fresh = new List<bool>();
+        smooth.LoadSceneNovel("ep1", "s1", fresh.Add);
+        smooth.LoadSceneNovel("ep1", "s1", fresh.Add);
+        LobbyNet.Recv(receiver, 1834, 0, 0, 0, "fav", "Favorites", 0, "end", "Ended", 0);
+        smooth.LoadSceneNovel("ep1", "s1", fresh.Add);
+        Assert.Equal(new[] { true, false, true }, fresh);
+    }
+}

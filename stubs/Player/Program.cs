@@ -1,4 +1,4 @@
-// Stand-in for the Unity player, the host: it creates the first scene's start object (GameInitialize) with the
+// Stand-in for the Unity player, the host: it creates the first scene's start object "GameController" (GameInitialize) with the
 // serialized field the scene would set, calls its start, and runs the engine stand-in's frame loop.
 // Usage: Player [--editor] [--frames N]
 using System;
@@ -19,7 +19,7 @@ public static class Program
             return 2;
         }
 
-        var start = new GameObject("GameInitialize").AddComponent<GameInitialize>();
+        var start = new GameObject("GameController").AddComponent<GameInitialize>();
         typeof(GameInitialize).GetField("audioMixer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(start, new AudioMixer());
         if (editor)
         {

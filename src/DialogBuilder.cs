@@ -909,7 +909,12 @@ public class DialogBuilder
     }
     public void NewNewbieMissionPopup(MissionCategory missionCategory, GameState gameState = null)
     {
-        
+        if (resourceLoader == null) { return; }
+        resourceLoader.LoadAndNewUI("MissionDialog", (ui) =>
+        {
+            if (!ui.TryGetComponent(out UIMissionDialog missionDialog)) return;
+            missionDialog.Setup(new UIMissionDialog.SetupParam { missionCategory = missionCategory, dialogBuilder = this });
+        });
     }
 
     public void NewDonateDialog(int maxDiamond, Action<int> onInsufficientCurrency, Action<int> onSend)

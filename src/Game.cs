@@ -167,6 +167,7 @@ public class Game : MonoBehaviour, IDisposable
         };
         csp = new Pritaza.CSP(PluginInfo.CSPConnectorID);
         csp.MessageReceived += OnRecvCSPMessage;
+        iap.IsReady.Subscribe(_ => gameState.InvokeOnIAPReady());
 
         SetupReceiver(networkController.GetReceiver());
 
@@ -1971,7 +1972,7 @@ public class Game : MonoBehaviour, IDisposable
     {
         resourceLoader.LoadAndNewUI("BatchDialog", (obj) =>
         {
-            var comp = Instantiate(obj).GetComponent<UIBatchDialog>();
+            var comp = obj.GetComponent<UIBatchDialog>();
             if (comp != null)
             {
                 StringBuilder h_output = new StringBuilder("");

@@ -221,9 +221,9 @@ public class GameState
     #endregion
 
     #region Public Methods
-    public DateTime ShopDiamondExchangeDeactiveDate { get; private set; }
-    public DateTime ShopTicketExchangeDeactiveDate { get; private set; }
-    public DateTime ShopWatchAdsDeactiveDate { get; private set; }
+    public DateTime? ShopDiamondExchangeDeactiveDate { get; private set; }
+    public DateTime? ShopTicketExchangeDeactiveDate { get; private set; }
+    public DateTime? ShopWatchAdsDeactiveDate { get; private set; }
     public void SetShopDeactiveContentDate(TimeData watchAdsRemain, TimeData diamondExchangeRemain, TimeData ticketExchangeRemain)
     {
         var currentTime = DateTime.Now;

@@ -74,7 +74,7 @@ public class UIPromotionCategory : MonoBehaviour
                 {
                     // The product id is passed in both string slots. The callback marks this
                     // product's state once the purchase finishes.
-                    onBuyProduct?.Invoke(index, productData.ProductId, productData.ProductId, () =>
+                    onBuyProduct?.Invoke(productData.Index, productData.ProductId, productData.ProductId, () =>
                     {
                         product.UpdateProductState(true);
                     });

@@ -201,11 +201,7 @@ public class UIShop : MonoBehaviour
                             desc = productData.Description ?? "N/A";
                         }
 
-                        var rewardAmount = new PromotionShopRewardData.RewardAmount()
-                        {
-                            amount = 0,
-                            reward_id = 0
-                        };
+                        var rewardAmount = d.rewards.android;
                         var p = d.productId;
                         // The last dot-separated segment of the product id names the shop image,
                         // for example "com.app.gem100" becomes "gem100".
@@ -273,11 +269,7 @@ public class UIShop : MonoBehaviour
                             desc = productData.Description ?? "N/A";
                         }
                         
-                        var rewardAmount = new PromotionShopRewardData.RewardAmount()
-                        {
-                            amount = 0,
-                            reward_id = 0
-                        };
+                        var rewardAmount = d.rewards.android;
                         var p = d.productId;
                         var p1 = p.Split(".");
                         var productName = p1[p1.Length - 1];
@@ -416,6 +408,7 @@ public class UIShop : MonoBehaviour
             {
                 var gameObject = Instantiate(videoAdsCategoryTemplate, content.transform);
                 videoAdsCategory = gameObject.GetComponent<UIVideoAdsCategory>();
+                videoAdsBanner = videoAdsCategory.GetAdsVideoBanner();
                 // Any earlier subscription is cleared before subscribing, so repeated Setup calls
                 // leave a single update handler.
                 param.ClearOnVideoAdsShopUpdate?.Invoke();
@@ -527,9 +520,9 @@ public class UIShop : MonoBehaviour
         {
             foreach (var productDataView in observeTicketShopData)
             {
-                foreach (var view in productDataView)
+                for (int i = 0; i < productDataView.Count; i++)
                 {
-                    view.SetUpdateIAPStatus(value);
+                    productDataView[i] = productDataView[i].SetUpdateIAPStatus(value);
                 }
             }
         }

@@ -179,6 +179,19 @@ public class CurrencyTests : ShopAndRewardsTest
         Assert.Throws<Exception>(() => State.GetPromotionEndTime("newbie_ticket"));
     }
 
+    // As SceneHome reads them to open the shop: no close date until 1027 arrives, and prices refresh once the store is ready.
+    [Fact]
+    public void ShopCloseDatesAndStoreReady()
+    {
+        int ready = 0;
+        State.SubscribeOnIAPReady(() => ready++);
+        Assert.Equal((null, null, null), (State.ShopWatchAdsDeactiveDate, State.ShopDiamondExchangeDeactiveDate, State.ShopTicketExchangeDeactiveDate));
+        Recv(1027, w => { foreach (ulong day in new[] { 1, 2, 3 }) { w.WriteVaryUlong(day); w.WriteVaryUlong(0); w.WriteVaryUlong(0); w.WriteVaryUlong(0); } });
+        double DaysLeft(DateTime? date) => Math.Round((date.Value - DateTime.Now).TotalDays);
+        Assert.Equal((1d, 2d, 3d), (DaysLeft(State.ShopWatchAdsDeactiveDate), DaysLeft(State.ShopDiamondExchangeDeactiveDate), DaysLeft(State.ShopTicketExchangeDeactiveDate)));
+        StepUntil(() => ready == 1);
+    }
+
     [Fact]
     public void VideoAdsShopDataReachesTheShop()
     {

@@ -1168,6 +1168,7 @@ public class Game : MonoBehaviour, IDisposable
             GalleryUnlockDatas = galleryUnlockData,
             StoryCheckpoint = storyCheckpoint,
             Languages = languages,
+            UserId = gameState.GetUserId(),
         };
 
         var sceneName = SceneManager.GetActiveScene().name;

@@ -19,6 +19,7 @@ public class GameInitialize : MonoBehaviour
     public void InitializeGame(string inviteReferralCode = "")
     {
         DontDestroyOnLoad(gameObject);
+        TutorialDatabase.LoadData();
         gameObject.AddComponent<ABTestController>();
         Game game = gameObject.AddComponent<Game>();
         game.Initialize();
@@ -34,6 +35,7 @@ public class GameInitialize : MonoBehaviour
     public void InitializeEditor()
     {
         DontDestroyOnLoad(gameObject);
+        TutorialDatabase.LoadData();
         EditorController editor = gameObject.AddComponent<EditorController>();
         editor.Initialize();
         editor.SetupSoundSystem(audioMixer);

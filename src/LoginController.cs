@@ -99,7 +99,7 @@ public class LoginController
 					{
 						onSaveGameToken.Invoke(token);
 						this.LoginToken(token);
-					}, null, onComplete, onClose, onError);
+					}, onClose, onComplete, onClose, onError);
 			});
 	}
 
@@ -304,10 +304,10 @@ public class LoginController
 				if (onClose != null) onClose.Invoke();
 				return;
 			case Status.NotFound:
-				this.dialogBuilder.NewNoticeDialog("notice", "login_notfound", onFailed);
+				this.dialogBuilder.NewNoticeDialog("login_notfound", "notice", onFailed);
 				return;
 			case Status.Unsupported:
-				this.dialogBuilder.NewNoticeDialog("notice", "login_upsupported", onFailed);
+				this.dialogBuilder.NewNoticeDialog("login_upsupported", "notice", onFailed);
 				return;
 		}
 
@@ -315,7 +315,7 @@ public class LoginController
 		// receive text.
 		string message = result.error == null ? "unknown_login_error" : result.error;
 
-		this.dialogBuilder.NewNoticeDialog("notice", message, onFailed);
+		this.dialogBuilder.NewNoticeDialog(message, "notice", onFailed);
 
 		if (onError != null) onError.Invoke(message);
 	}
@@ -486,6 +486,7 @@ public class LoginController
 	{
 		receiver.OnErrorLogin -= OnCurrentUserErrorLogin;
 		receiver.OnForwardToFrontend -= OnCurrentUserForwardToFrontend;
+		ShowErrorLoginDialog(code, error);
 	}
 
 	private void OnCurrentUserForwardToFrontend(string host, uint port, AccessToken token)

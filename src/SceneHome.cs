@@ -251,6 +251,26 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         SetupSwipMenu(swipeMenu, homeState.novelData.banners);
         SetupCategoryContent(categoryContent, homeState.novelData.categoryData, StoryCategoryType.novel);
 
+        var contestBanner = homeScreen != null ? homeScreen.GetContestBanner() : null;
+        if (contestBanner != null)
+        {
+            contestBanner.Setup(new UIVoteStoryContestBanner.Param
+            {
+                isHaveContestStory = gameState.IsHaveContestStory,
+                onClick = () =>
+                {
+                    if (!isAlreadySetupContestPage)
+                    {
+                        NetworkHelper.SendRequestContestStory();
+                    }
+                    else
+                    {
+                        OnRecvStoryContest(new ContestStory[0]);
+                    }
+                }
+            });
+        }
+
         if (homeMenu != null)
         {
             UILoading.Close();
@@ -569,7 +589,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                 },
                 OnPlayStory = () =>
                 {
-                    NetworkHelper.SendRequestReadWithLanguage((uint)data.StoryId, storyState.SelectingLanguage.ToString());
+                    NetworkHelper.SendRequestReadWithLanguage((uint)data.StoryId, ((Database.Language)PlayerPrefs.GetInt(Const.GetStorySelectLanguageKey(data.StoryId), 0)).ToString());
                 },
                 OnSkip = () =>
                 {
@@ -883,7 +903,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                         foreach (CheckpointData checkpoint in storyState.StoryCheckpoint.user_checkpoint)
                         {
                             int index = -1;
-                            map.TryGetValue(checkpoint.label, out index);
+                            if (map.TryGetValue(checkpoint.label, out var found)) index = found;
 
                             checkpointDatas.Add(new Checkpoint.CheckpointData()
                             {

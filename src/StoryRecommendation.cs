@@ -89,12 +89,11 @@ public class StoryRecommendation
     }
 
     /// <summary>
-    /// Sets ids to -1, but the loader is kept, so later requests still go out with userId -1.
+    /// Clears the story id; the user id and the loader are kept for later requests.
     /// </summary>
     public void Reset()
     {
         Recommending = false;
         storyId = -1;
-        userId = -1;
     }
 }

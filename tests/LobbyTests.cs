@@ -4,6 +4,7 @@ using System.Reflection;
 using Pritaza;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Packets in the wire format: byte Uint8, ushort Uint16, uint Uint32, ulong VaryUlong, int array length, string.
@@ -152,26 +153,31 @@ public class LobbyTests : EngineTest
         game.GetGameState().SetStoryViewState(GameState.StoryViewState.Normal);
     }
 
+    // Story 7, to be continued.
+    private static readonly object[] StoryPage =
+    {
+        7u, 70u, (byte)2, "Story", "cover", "Ep 3", 2u, 30u,
+        (byte)2, (ushort)40, 1, "end_a", (byte)1, "Ending", "Sub",
+        1, "Ann", 1, "romance", 0, (byte)1, "mini",
+        1, "g1", 5UL,
+        (byte)1, "soon", (byte)0,
+        "next", "Next", 1, LobbyNet.Preview2(9, "Nine"),
+        "index",
+        1, 1UL, 7UL, "Ep 1", "ep1", 1UL, 2UL, 1u,
+        "light_novel",
+        (byte)20, 1UL, 2, "th", "en",
+        "pass", "banner", 2UL, 5UL, 60UL, 0, (byte)1,
+        1, (byte)1, 0UL,
+        1, 7u, "Chapter 2", "ch2", "img2", 0,
+    };
+
     [Fact]
     public void StoryPagePacketParses()
     {
         object[] args = null;
         var receiver = new DelegateReceiver();
         receiver.OnSceneStoryWithRecommendV5 += (c, view, ep, type, opts, pass, gallery, cp) => args = new object[] { c, view, ep, type, opts, pass, gallery, cp };
-        LobbyNet.Recv(receiver, 1833,
-            7u, 70u, (byte)2, "Story", "cover", "Ep 3", 2u, 30u,
-            (byte)2, (ushort)40, 1, "end_a", (byte)1, "Ending", "Sub",
-            1, "Ann", 1, "romance", 0, (byte)1, "mini",
-            1, "g1", 5UL,
-            (byte)1, "soon", (byte)0,
-            "next", "Next", 1, LobbyNet.Preview2(9, "Nine"),
-            "index",
-            1, 1UL, 7UL, "Ep 1", "ep1", 1UL, 2UL, 1u,
-            "light_novel",
-            (byte)20, 1UL, 2, "th", "en",
-            "pass", "banner", 2UL, 5UL, 60UL, 0, (byte)1,
-            1, (byte)1, 0UL,
-            1, 7u, "Chapter 2", "ch2", "img2", 0);
+        LobbyNet.Recv(receiver, 1833, StoryPage);
 
         var content = (StoryViewContentNewLobby)args[0];
         Assert.Equal((7u, 70u, 30u, "soon"), (content.story_id, content.asset_id, content.reset_cost, content.to_be_continue_title));
@@ -184,6 +190,19 @@ public class LobbyTests : EngineTest
         var checkpoint = (StoryCheckpoint)args[7];
         Assert.Equal("ch2", checkpoint.story_checkpoint.Single().label);
         Assert.Empty(checkpoint.user_checkpoint);
+    }
+
+    // The story page opened from Home marks the story as read by this user, under the key that UIStory reads.
+    [Fact]
+    public void StoryPageMarksTheReadStoryForTheUser()
+    {
+        var game = LobbyNet.StartGame();
+        SceneManager.LoadScene("Home");
+        EngineLoop.Step();
+        LobbyNet.Recv(game.GetReceiver(), 1000, 5u, 0u, 0u, 0u, (byte)0);
+        // The Home scene here holds no SceneHome to show the page.
+        Assert.Throws<NullReferenceException>(() => LobbyNet.Recv(game.GetReceiver(), 1833, StoryPage));
+        Assert.True(PlayerPrefs.HasKey("5" + Const.LAST_READ_TO_BE_CONTINUE_PREFIX + "7"));
     }
 
     private static SceneStoryState.StateParam StoryParam(uint status, string viewType, params Database.Language[] languages) => new SceneStoryState.StateParam

@@ -20,13 +20,15 @@ public class LoginTests : EngineTest
         public string ErrorCode;
     }
 
-    private readonly Process server;
-    private readonly int port;
+    private Process server;
+    private int port;
     private readonly Game game = new GameObject("Game").AddComponent<Game>();
     private readonly List<Client> clients = new List<Client>();
 
-    // The stand-in server as a child process on a free loopback port.
-    public LoginTests()
+    public LoginTests() => StartServer();
+
+    // The stand-in server as a child process on a free loopback port; a new one knows no accounts.
+    private void StartServer()
     {
         var info = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
         {
@@ -44,12 +46,17 @@ public class LoginTests : EngineTest
         port = int.Parse(listening.Task.Result.Split(':').Last());
     }
 
-    public override void Dispose()
+    private void StopServer()
     {
-        clients.ForEach(c => c.Net.Cleanup());
         server.Kill();
         server.WaitForExit();
         server.Dispose();
+    }
+
+    public override void Dispose()
+    {
+        clients.ForEach(c => c.Net.Cleanup());
+        StopServer();
         base.Dispose();
     }
 
@@ -110,6 +117,24 @@ public class LoginTests : EngineTest
         again.Login.LoginWithCurrentUser();
         StepUntil(() => again.Home != null);
         Assert.Equal(guest.id, again.UserId);
+    }
+
+    [Fact]
+    public void StoredTokenTheServerRejectsIsCleared()
+    {
+        var first = NewClient();
+        NewGuest(first, enterGame: true);
+        StepUntil(() => first.Home != null);
+        first.Net.Cleanup();
+        StopServer();
+        StartServer();
+
+        var again = NewClient();
+        Assert.True(again.Login.AlreadyLogin());
+        again.Login.LoginWithCurrentUser();
+        StepUntil(() => again.ErrorCode != null);
+        Assert.Equal("401", again.ErrorCode);
+        Assert.False(again.Login.AlreadyLogin());
     }
 
     [Theory]

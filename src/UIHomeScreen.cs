@@ -790,7 +790,7 @@ public class UIHomeScreen : MonoBehaviour
                         // again keeps its alpha.
                         if (currentPage != page)
                         {
-                            homeHeader.SetHeaderAlpha(logoAlpha: 0f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f, blockRaycast: true);
+                            homeHeader.SetHeaderAlpha(logoAlpha: 0f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f);
                         }
                         homeHeader.SetActiveStoryCategoryList(false);
                     }
@@ -800,7 +800,7 @@ public class UIHomeScreen : MonoBehaviour
                 case Pages.Profile:
                     if (homeHeader)
                     {
-                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 1f, iconAlpha: 0f, currencyAlpha: 1f, blockRaycast: true);
+                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 1f, iconAlpha: 0f, currencyAlpha: 1f);
                         homeHeader.SetActiveStoryCategoryList(false);
                     }
                     break;
@@ -812,7 +812,7 @@ public class UIHomeScreen : MonoBehaviour
                         homeHeader.SetIsEnableFadeImage(true);
                         homeHeader.SetIsEnableFadeLogo(true);
                         homeHeader.SetActiveStoryCategoryList(false);
-                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f, blockRaycast: true);
+                        homeHeader.SetHeaderAlpha(logoAlpha: 1f, imageAlpha: 0f, iconAlpha: 1f, currencyAlpha: 0f);
                     }
                     break;
             }

@@ -155,7 +155,7 @@ public class UITutorial : MonoBehaviour
             // Set properties
             if (data.setPositionType == SetPositionType.Add)
             {
-                // The notch offset is only applied in Offset mode.
+                // The notch offset is only applied in Add mode.
                 instanceRT.anchoredPosition = originObj != null ? originObj.anchoredPosition + data.position + notchOffset : data.position + notchOffset;
             }
             else

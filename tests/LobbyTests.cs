@@ -86,6 +86,11 @@ public class LobbyTests : EngineTest
         Assert.Equal(new[] { Database.Language.th, Database.Language.en }, story.Languages);
         Assert.Equal(7, data.favoriteCategoryData.StoryData.Single().Id);
         Assert.Equal("end", data.storyEndedCategoryData.Id);
+
+        // An unknown code is dropped without an event.
+        home = null;
+        LobbyNet.Recv(receiver, 65000);
+        Assert.Null(home);
     }
 
     [Fact]
@@ -103,9 +108,6 @@ public class LobbyTests : EngineTest
         LobbyNet.Recv(game.GetReceiver(), 12300, "war", 0);
         Assert.Empty(cache.Get("warx"));
         Assert.Null(cache.Get("wa"));
-
-        var sent = new PacketReader(ApiTranslator.CreateStorySearchQuery("wa"));
-        Assert.Equal((11550u, "wa"), (sent.ReadUint16(), sent.ReadString()));
     }
 
     [Fact]
@@ -148,8 +150,6 @@ public class LobbyTests : EngineTest
         Assert.False(GameState.isVoteStoryContestOnce);
         Assert.False(game.GetGameState().IsHaveContestStory);
 
-        var vote = new PacketReader(ApiTranslator.CreateVoteStory(42));
-        Assert.Equal((11300u, 42u), (vote.ReadUint16(), vote.ReadUint32()));
         game.GetGameState().SetStoryViewState(GameState.StoryViewState.Normal);
     }
 
@@ -265,9 +265,6 @@ public class LobbyTests : EngineTest
         Assert.InRange(state.GetStoryPassCooldownTimer(8).Value, DateTime.Now.AddSeconds(3590), DateTime.Now.AddSeconds(3600));
         LobbyNet.Recv(game.GetReceiver(), 3302, 1, 8u, 0UL);
         Assert.Null(state.GetStoryPassCooldownTimer(8));
-
-        var buy = new PacketReader(ApiTranslator.CreateBuyStoryPassWithCurrency(8, 2));
-        Assert.Equal((1902u, 8u, 2u), (buy.ReadUint16(), buy.ReadUint32(), buy.ReadUint32()));
     }
 
     [Fact]

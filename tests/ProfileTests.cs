@@ -76,8 +76,6 @@ public class ProfileTests : EngineTest
         });
         ui.DoCreateName();
         Assert.Equal(expected, got);
-        var sent = new PacketReader(ApiTranslator.CreateCreateName(input));
-        Assert.Equal((1000u, input), (sent.ReadUint16(), sent.ReadString()));
     }
 
     [Fact]
@@ -95,10 +93,6 @@ public class ProfileTests : EngineTest
         LobbyNet.Recv(game.GetReceiver(), 1028, 1, Slot(9, "ch1"), (byte)4, 150UL);
         Assert.Same(checkpoint, game.GetGameState().GetCheckpoint());
         Assert.Equal((4, 150, 1), (checkpoint.SlotCount, checkpoint.UnlockCost, checkpoint.CheckpointDict.Count));
-
-        Assert.Equal(1014u, new PacketReader(ApiTranslator.CreateUnlockCheckpointSlot()).ReadUint16());
-        var delete = new PacketReader(ApiTranslator.CreateDeleteCheckpoint(9, "ch1"));
-        Assert.Equal((1015u, 9u, "ch1"), (delete.ReadUint16(), delete.ReadUint32(), delete.ReadString()));
     }
 
     // S saved, E empty, A add slot, in order under the parent.

@@ -43,10 +43,6 @@ namespace Dml.IAPAsync
             public string FBProductUrl;
         }
 
-        // For tests only: a test's own call may set the answer a purchase gets (by product id).
-        // Null by default, and then every purchase fails; nothing else makes a purchase succeed.
-        public static Func<string, (IapPurchaseResult, string, PurchaseData)> TestPurchaseAnswer;
-
         public IapCore(Param param)
         {
         }
@@ -67,12 +63,10 @@ namespace Dml.IAPAsync
             EngineLoop.Post(() => onResult?.Invoke((IapRequestProductResult.OK, "no products", new ProductData[0])));
         }
 
+        // Unpaid: every purchase fails.
         public void Purchase(string productId, Action<(IapPurchaseResult, string, PurchaseData)> onResult)
         {
-            var answer = TestPurchaseAnswer;
-            EngineLoop.Post(() => onResult?.Invoke(answer != null
-                ? answer(productId)
-                : (IapPurchaseResult.Failure, "billing is not available: " + productId, null)));
+            EngineLoop.Post(() => onResult?.Invoke((IapPurchaseResult.Failure, "billing is not available: " + productId, null)));
         }
     }
 }

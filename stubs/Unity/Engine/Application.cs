@@ -13,19 +13,6 @@ namespace UnityEngine
         // The player's data folder: "Data" beside the program.
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data").Replace('\\', '/');
 
-        // Kept between runs: $UNITY_PERSISTENT_DATA_PATH, else ~/.local/share/story-reader; created on first use.
-        public static string persistentDataPath
-        {
-            get
-            {
-                var path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "story-reader");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
         // No browser is opened here: the address is only logged.
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 

@@ -140,12 +140,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Shader m_Shader;
         private readonly System.Collections.Generic.Dictionary<string, float> m_Floats = new System.Collections.Generic.Dictionary<string, float>();
 
         public Material(Shader shader)
         {
-            m_Shader = shader;
             name = shader != null ? shader.name : "";
         }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float fixedDeltaTime => 0.02f;
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
-        public static int frameCount => s_FrameCount;
 
         public static float timeScale
         {

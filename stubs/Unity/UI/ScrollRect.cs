@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect; a drag moves the content, out-of-bounds content snaps back, no inertia.
+// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect; a normalized position moves the content; drags move nothing.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -18,18 +18,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        private bool m_Dragging;
-        private Vector2 m_PointerStartLocalCursor;
-        private Vector2 m_ContentStartPosition;
-
         // Bounds in the view's local space, per axis (0 = x, 1 = y).
         private readonly float[] m_ViewMin = new float[2], m_ViewSize = new float[2];
         private readonly float[] m_ContentMin = new float[2], m_ContentSize = new float[2];
-
-        private RectTransform m_PrevContent;
-        private Vector2 m_PrevPosition;
-        private float[] m_PrevBounds = new float[8];
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
@@ -39,11 +30,7 @@ namespace UnityEngine.UI
         public Vector2 velocity { get; set; }
         public float verticalScrollbarSpacing { get; set; }
 
-        public ScrollRectEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
         private RectTransform viewRect => viewport != null ? viewport : transform as RectTransform;
 
@@ -130,125 +117,10 @@ namespace UnityEngine.UI
             }
         }
 
-        // How far the content must move so that it covers the view, after moving it by delta.
-        private Vector2 CalculateOffset(Vector2 delta)
-        {
-            if (movementType == MovementType.Unrestricted) return Vector2.zero;
-            float[] offset = new float[2];
-            for (int axis = 0; axis < 2; axis++)
-            {
-                if (axis == 0 ? !horizontal : !vertical) continue;
-                float min = m_ContentMin[axis] + Axis(delta, axis);
-                float max = min + m_ContentSize[axis];
-                float minOffset = m_ViewMin[axis] - min;
-                float maxOffset = m_ViewMin[axis] + m_ViewSize[axis] - max;
-                if (minOffset < -0.001f) offset[axis] = minOffset;
-                else if (maxOffset > 0.001f) offset[axis] = maxOffset;
-            }
-            return new Vector2(offset[0], offset[1]);
-        }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
 
-        private static float RubberDelta(float overStretching, float viewSize)
-        {
-            return (1f - 1f / (Math.Abs(overStretching) * 0.55f / viewSize + 1f)) * viewSize * Math.Sign(overStretching);
-        }
+        public virtual void OnDrag(PointerEventData eventData) { }
 
-        private void SetContentAnchoredPosition(Vector2 position)
-        {
-            Vector2 current = content.anchoredPosition;
-            if (!horizontal) position.x = current.x;
-            if (!vertical) position.y = current.y;
-            if (position != current) content.anchoredPosition = position;
-        }
-
-        private bool LocalCursor(PointerEventData eventData, out Vector2 local)
-        {
-            return RectTransformUtility.ScreenPointToLocalPointInRectangle(viewRect, eventData.position, null, out local);
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (!IsActive() || content == null) return;
-            UpdateBounds();
-            m_PointerStartLocalCursor = Vector2.zero;
-            LocalCursor(eventData, out m_PointerStartLocalCursor);
-            m_ContentStartPosition = content.anchoredPosition;
-            m_Dragging = true;
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (!m_Dragging) return;
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (!IsActive() || content == null) return;
-            if (!LocalCursor(eventData, out Vector2 localCursor)) return;
-
-            UpdateBounds();
-            Vector2 position = m_ContentStartPosition + (localCursor - m_PointerStartLocalCursor);
-            Vector2 offset = CalculateOffset(position - content.anchoredPosition);
-            position += offset;
-            if (movementType == MovementType.Elastic)
-            {
-                if (offset.x != 0f) position.x -= RubberDelta(offset.x, m_ViewSize[0]);
-                if (offset.y != 0f) position.y -= RubberDelta(offset.y, m_ViewSize[1]);
-            }
-            SetContentAnchoredPosition(position);
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            m_Dragging = false;
-        }
-
-        // Once a frame, as in Unity: content left out of bounds goes back, and onValueChanged
-        // reports any change of position or bounds since the last frame.
-        protected virtual void LateUpdate()
-        {
-            if (!UpdateBounds()) return;
-
-            if (!m_Dragging)
-            {
-                Vector2 offset = CalculateOffset(Vector2.zero);
-                if (offset != Vector2.zero)
-                {
-                    SetContentAnchoredPosition(content.anchoredPosition + offset);
-                    UpdateBounds();
-                }
-            }
-
-            if (!ReferenceEquals(m_PrevContent, content))
-            {
-                UpdatePrevData();
-                return;
-            }
-            if (content.anchoredPosition != m_PrevPosition || BoundsChanged())
-            {
-                m_OnValueChanged.Invoke(normalizedPosition);
-                UpdatePrevData();
-            }
-        }
-
-        private float[] CurrentBounds() => new[]
-        {
-            m_ViewMin[0], m_ViewMin[1], m_ViewSize[0], m_ViewSize[1],
-            m_ContentMin[0], m_ContentMin[1], m_ContentSize[0], m_ContentSize[1],
-        };
-
-        private bool BoundsChanged()
-        {
-            float[] now = CurrentBounds();
-            for (int i = 0; i < now.Length; i++)
-                if (Math.Abs(now[i] - m_PrevBounds[i]) > 1e-4f) return true;
-            return false;
-        }
-
-        private void UpdatePrevData()
-        {
-            m_PrevContent = content;
-            m_PrevPosition = content.anchoredPosition;
-            m_PrevBounds = CurrentBounds();
-        }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 }

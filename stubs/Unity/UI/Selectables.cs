@@ -8,21 +8,16 @@ namespace UnityEngine.UI
 {
     public struct ColorBlock
     {
-        public static ColorBlock defaultColorBlock;
-
-        static ColorBlock()
+        public static ColorBlock defaultColorBlock = new ColorBlock
         {
-            defaultColorBlock = new ColorBlock
-            {
-                normalColor = new Color(1f, 1f, 1f, 1f),
-                highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
-                pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
-                selectedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
-                disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
-                colorMultiplier = 1f,
-                fadeDuration = 0.1f,
-            };
-        }
+            normalColor = new Color(1f, 1f, 1f, 1f),
+            highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+            pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
+            selectedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+            disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
+            colorMultiplier = 1f,
+            fadeDuration = 0.1f,
+        };
 
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
@@ -50,7 +45,7 @@ namespace UnityEngine.UI
         public string disabledTrigger { get; set; } = "Disabled";
     }
 
-    // No pointer or selection tracking runs here, so a selectable is Normal or, when not interactable, Disabled.
+    // The settings are kept; no transition runs, as nothing is drawn.
     public class Selectable : UIBehaviour
     {
         public enum Transition
@@ -61,62 +56,16 @@ namespace UnityEngine.UI
             Animation,
         }
 
-        private bool m_Interactable = true;
-        private Transition m_Transition = Transition.ColorTint;
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        private SpriteState m_SpriteState;
-        private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
-        private Graphic m_TargetGraphic;
-
-        public bool interactable
-        {
-            get => m_Interactable;
-            set
-            {
-                if (m_Interactable == value) return;
-                m_Interactable = value;
-                OnSetProperty();
-            }
-        }
-
-        public Transition transition
-        {
-            get => m_Transition;
-            set
-            {
-                if (m_Transition == value) return;
-                m_Transition = value;
-                OnSetProperty();
-            }
-        }
-
-        public ColorBlock colors
-        {
-            get => m_Colors;
-            set
-            {
-                m_Colors = value;
-                OnSetProperty();
-            }
-        }
-
-        public AnimationTriggers animationTriggers => m_AnimationTriggers;
-
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set
-            {
-                if (ReferenceEquals(m_TargetGraphic, value)) return;
-                m_TargetGraphic = value;
-                OnSetProperty();
-            }
-        }
+        public bool interactable { get; set; } = true;
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public AnimationTriggers animationTriggers { get; } = new AnimationTriggers();
+        public Graphic targetGraphic { get; set; }
 
         // A CanvasGroup on this object or a parent with interactable off disables the selectable.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable) return false;
+            if (!interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
                 foreach (var group in t.GetComponents<CanvasGroup>())
@@ -125,44 +74,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            DoStateTransition(true);
-        }
-
-        private void OnSetProperty()
-        {
-            DoStateTransition(false);
-        }
-
-        private void DoStateTransition(bool instant)
-        {
-            if (!gameObject.activeInHierarchy) return;
-
-            bool disabled = !IsInteractable();
-            switch (m_Transition)
-            {
-                case Transition.ColorTint:
-                    if (m_TargetGraphic != null)
-                    {
-                        Color tint = disabled ? m_Colors.disabledColor : m_Colors.normalColor;
-                        m_TargetGraphic.CrossFadeColor(tint * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
-                    }
-                    break;
-                case Transition.SpriteSwap:
-                    if (m_TargetGraphic is Image image)
-                        image.overrideSprite = disabled ? m_SpriteState.disabledSprite : null;
-                    break;
-                case Transition.Animation:
-                    string trigger = disabled ? m_AnimationTriggers.disabledTrigger : m_AnimationTriggers.normalTrigger;
-                    var animator = GetComponent<Animator>();
-                    if (animator != null && animator.isActiveAndEnabled && !string.IsNullOrEmpty(trigger))
-                        animator.SetTrigger(trigger);
-                    break;
-            }
         }
     }
 

@@ -19,30 +19,14 @@ namespace UnityEngine
         public Color textColor { get; set; }
     }
 
+    // The host has no clipboard: selecting and copying do nothing.
     public class TextEditor
     {
-        // The system copy buffer: the host has no clipboard, so it is kept here.
-        internal static string CopyBuffer = "";
-
-        private int selectStart;
-        private int selectEnd;
-
         public string text { get; set; } = "";
 
-        public void SelectAll()
-        {
-            selectStart = 0;
-            selectEnd = text?.Length ?? 0;
-        }
+        public void SelectAll() { }
 
-        // Copies the selected text; with nothing selected the buffer is left as it is.
-        public void Copy()
-        {
-            int length = text?.Length ?? 0;
-            int start = Mathf.Clamp(System.Math.Min(selectStart, selectEnd), 0, length);
-            int end = Mathf.Clamp(System.Math.Max(selectStart, selectEnd), 0, length);
-            if (end > start) CopyBuffer = text.Substring(start, end - start);
-        }
+        public void Copy() { }
     }
 
     public static class UISystemProfilerApi

@@ -257,17 +257,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
             contestBanner.Setup(new UIVoteStoryContestBanner.Param
             {
                 isHaveContestStory = gameState.IsHaveContestStory,
-                onClick = () =>
-                {
-                    if (!isAlreadySetupContestPage)
-                    {
-                        NetworkHelper.SendRequestContestStory();
-                    }
-                    else
-                    {
-                        OnRecvStoryContest(new ContestStory[0]);
-                    }
-                }
+                onClick = OpenContestPage
             });
         }
 
@@ -1389,15 +1379,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                     {
                         closePrecariousWarning();
                         contestStory.SetIsOpenStoryFromMore(false);
-
-                        if (!isAlreadySetupContestPage)
-                        {
-                            NetworkHelper.SendRequestContestStory();
-                        }
-                        else
-                        {
-                            OnRecvStoryContest(new ContestStory[0]);
-                        }
+                        OpenContestPage();
                     },
                     RemoveFromQueue = true
                 });
@@ -4172,6 +4154,19 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
     }
 
     private bool isAlreadySetupContestPage = false;
+
+    // The contest stories are requested once; after that the page built from them is shown again.
+    private void OpenContestPage()
+    {
+        if (!isAlreadySetupContestPage)
+        {
+            NetworkHelper.SendRequestContestStory();
+        }
+        else
+        {
+            OnRecvStoryContest(new ContestStory[0]);
+        }
+    }
 
     private void OnRecvBuyStoryAllEpisodeCost(ulong story_id, ulong cost)
     {

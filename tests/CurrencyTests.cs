@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Pritaza;
 using UnityEngine;
 using Xunit;
@@ -25,15 +24,6 @@ public abstract class ShopAndRewardsTest : EngineTest
         var connector = new GameConnector(client, Game.GetReceiver(), _ => { }, (_, _) => { }, _ => { });
         connector.Connect();
         NetworkHelper.Setup(connector);
-    }
-
-    // The scene's "Loading" overlay that UILoading.Show / Close expect.
-    protected static GameObject AddLoadingOverlay()
-    {
-        var overlay = new GameObject("Loading");
-        var loading = overlay.AddComponent<UILoading>();
-        typeof(UILoading).GetField("loadingObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loading, new GameObject("Spinner"));
-        return overlay;
     }
 
     protected void LoadDatabase()

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,16 @@ public abstract class EngineTest : IDisposable
             Assert.True(DateTime.UtcNow < end, "timed out waiting on the frame loop");
             EngineLoop.Step();
         }
+    }
+
+    // The scene's "Loading" overlay that UILoading.Show / Close expect, its spinner hidden.
+    protected static GameObject AddLoadingOverlay()
+    {
+        var overlay = new GameObject("Loading");
+        var spinner = new GameObject("Spinner");
+        spinner.SetActive(false);
+        typeof(UILoading).GetField("loadingObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(overlay.AddComponent<UILoading>(), spinner);
+        return overlay;
     }
 
     public virtual void Dispose()

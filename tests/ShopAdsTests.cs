@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +9,8 @@ public class ShopAdsTests : EngineTest
     [Fact]
     public void UnpaidPurchaseGrantsNothing()
     {
-        // The scene's "Loading" overlay, which IAPPurchase shows while the store answers.
-        var overlay = new GameObject("Loading");
-        var spinner = new GameObject();
-        spinner.SetActive(false);
-        typeof(UILoading).GetField("loadingObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(overlay.AddComponent<UILoading>(), spinner);
+        // IAPPurchase shows the overlay while the store answers.
+        var overlay = AddLoadingOverlay();
         var iap = new RemoteIAP();
         StepUntil(() => iap.IsReady);
         var gameState = new GameState();

@@ -134,6 +134,7 @@ public class Game : MonoBehaviour, IDisposable
         ResourceLoaderHelperInit.Init(resourceLoader);
         dialogBuilder = new DialogBuilder(resourceLoader);
 
+        interstitialAds = new Pritaza.Ads.InterstitialAds();
 
         setupAfterBundle.Add(() => { SoundCacheInit.Init(resourceLoader); });
         setupAfterBundle.Add(() => { SoundFxPlayerExInit.Init(); });

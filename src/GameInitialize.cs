@@ -29,7 +29,16 @@ public class GameInitialize : MonoBehaviour
             RewardAds.Setup(channel, new Pritaza.Ads.RewardAds());
         }
         InterstitialAdsUtility.Setup(game.interstitialAds, InterstitialAdsCooldownSecond);
-        game.StartGame(inviteReferralCode);
+        Pritaza.Ads.AppOpenAdController.New(game.interstitialAds, () =>
+        {
+            DateTime? noAdsTimer = game.GetGameState().GetNoAdsTimer();
+            return noAdsTimer == null || noAdsTimer.Value.Ticks <= 0;
+        });
+        ScenePreConsent.LoadScene(new ScenePreConsentState.StateParam
+        {
+            DialogBuilder = game.GetDialogBuilder(),
+            OnComplete = () => game.StartGame(inviteReferralCode),
+        });
     }
 
     public void InitializeEditor()

@@ -479,6 +479,7 @@ public class GameState
         {
             wallet = new Wallet();
         }
+        wallet.SetLockWallet(isLock);
         return wallet;
     }
 

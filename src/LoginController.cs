@@ -441,6 +441,7 @@ public class LoginController
 		{
 			UIBlockingScreen.Close();
 		};
+		this.dialogBuilder.NewFetalErrorDialog(err_string, action);
 	}
 
 	void SendLoginActivity(AuthenticatorType type)

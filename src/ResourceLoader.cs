@@ -40,12 +40,12 @@ public class ResourceLoader
 
 	/// <summary>
 	/// Passes only the first loaded object on to the callback, and null when the load result
-	/// carries no data.
+	/// carries no data; a failed load that can be retried goes to the fail handle's dialog instead.
 	/// </summary>
 	private void LoadAddressables<T>(string targetResource, Action<T> actionCallback) where T : UnityEngine.Object
 	{
 		this.addressableBundle.Load<T>(targetResource, r => {
-			actionCallback(r.Data?.Result[0]);
+			loadFailHandle.Handle(r, data => actionCallback(data?.Result[0]));
 		});
 	}
 

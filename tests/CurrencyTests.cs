@@ -69,9 +69,9 @@ public abstract class ShopAndRewardsTest : EngineTest
 
 public class CurrencyTests : ShopAndRewardsTest
 {
-    private void RecvUserData(uint userId, uint ticket, uint diamond, uint adsToken) => Recv(1000, w =>
+    private void RecvUserData(uint userId, uint ticket, uint diamond, uint adsToken, byte lockWallet = 0) => Recv(1000, w =>
     {
-        w.WriteUint32(userId); w.WriteUint32(ticket); w.WriteUint32(diamond); w.WriteUint32(adsToken); w.WriteUint8(0);
+        w.WriteUint32(userId); w.WriteUint32(ticket); w.WriteUint32(diamond); w.WriteUint32(adsToken); w.WriteUint8(lockWallet);
     });
 
     [Fact]
@@ -95,17 +95,17 @@ public class CurrencyTests : ShopAndRewardsTest
     [Fact]
     public void LockedWalletHidesDiamondsAndStoryCurrencyStaysApart()
     {
-        RecvUserData(42, 5, 7, 2);
+        RecvUserData(42, 5, 7, 2, lockWallet: 1);
         Recv(1031, w => { w.WriteUint32(3); w.WriteUint32(0); w.WriteUint32(10); });
         Recv(1020, w => { w.WriteVaryUlong(8); w.WriteVaryUlong(4); w.WriteVaryUlong(2); });
         var wallet = State.GetWallet();
+        Assert.Equal((0, 0, 0, 5), (wallet.GetDiamond(), wallet.GetTotalDiamond(), wallet.GetAdsToken(), wallet.GetTicket()));
+
+        Recv(1021, w => w.WriteVaryUlong(0));
         Assert.Equal((13, 17, 10, 14), (wallet.GetDiamond(), wallet.GetTotalDiamond(), wallet.GetNonFreeDiamond(), wallet.GetNonFreeDiamondIncludesStoryCurr()));
         Assert.Equal((5, 7), (wallet.GetTicket(), wallet.GetTotalTicket()));
-
         Recv(1021, w => w.WriteVaryUlong(1));
-        Assert.Equal((0, 0, 0, 5), (wallet.GetDiamond(), wallet.GetTotalDiamond(), wallet.GetAdsToken(), wallet.GetTicket()));
-        Recv(1021, w => w.WriteVaryUlong(0));
-        Assert.Equal(13, wallet.GetDiamond());
+        Assert.Equal(0, wallet.GetDiamond());
     }
 
     // Each server timer runs out on the client, which then asks the server for the fresh state.

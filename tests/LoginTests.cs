@@ -129,12 +129,16 @@ public class LoginTests : EngineTest
         StopServer();
         StartServer();
 
+        var log = new StringWriter();
+        Console.SetError(TextWriter.Synchronized(log));
         var again = NewClient();
         Assert.True(again.Login.AlreadyLogin());
         again.Login.LoginWithCurrentUser();
         StepUntil(() => again.ErrorCode != null);
         Assert.Equal("401", again.ErrorCode);
         Assert.False(again.Login.AlreadyLogin());
+        // The error dialog is asked for; its blocking screen's prefab is not in this build.
+        Assert.Contains("at DialogBuilder.NewFetalErrorDialog", log.ToString());
     }
 
     [Theory]

@@ -1,4 +1,5 @@
-// Stand-in for the vendor ad library (Pritaza.Ads) and Google Mobile Ads: no ad ever fills, no reward is earned.
+// Stand-in for the vendor ad library (Pritaza.Ads) and Google Mobile Ads: no ad ever fills, no reward is earned;
+// an interstitial reports its failed show and then closes.
 using System;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -44,7 +45,12 @@ namespace Pritaza.Ads
     {
         public void ShowInterstitialAds(ShowAdsCallback callback)
         {
-            EngineLoop.Post(() => callback?.OnShowFailed?.Invoke("no interstitial ad to show"));
+            // With no ad, the show fails and the ad closes at once, so the caller goes on.
+            EngineLoop.Post(() =>
+            {
+                callback?.OnShowFailed?.Invoke("no interstitial ad to show");
+                callback?.OnCloseAd?.Invoke();
+            });
         }
     }
 

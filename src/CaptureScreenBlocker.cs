@@ -129,11 +129,15 @@ public class CaptureScreenBlocker : MonoBehaviour
     public void EnableSecureMode()
     {
         if(_isSecureModeEnabled) return;
+        SetupRestrictKeyObserver();
+        _isSecureModeEnabled = true;
     }
 
     public void DisableSecureMode()
     {
         if(!_isSecureModeEnabled) return;
+        CleanupRestrictKeyObserver();
+        _isSecureModeEnabled = false;
     }
     
     /// <summary>

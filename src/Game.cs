@@ -924,6 +924,7 @@ public class Game : MonoBehaviour, IDisposable
         receiver.OnDailyLoginData += OnRecvDailyLoginData;
         receiver.OnDailyLoginSuccess += OnRecvDailyLoginSuccess;
         receiver.OnDailyLoginDoubleRewardSuccess += OnRecvDailyLoginDoubleRewardSuccess;
+        receiver.OnOpenDailyLoginPopup += () => gameState.GetDailyLogin()?.OpenPopup();
         receiver.OnBuyStoryAllEpisodeComplete += OnRecvBuyStoryAllEpisodeComplete;
         receiver.OnMissionDataV3 += OnRecvMissionData;
         receiver.OnUpdateMissionProgress += OnRecvUpdateMission;

@@ -1851,12 +1851,17 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
 
     void CallExitRoom()
     {
-        // Exit is done only by the editor controller, if one is in the scene; without it nothing
-        // is loaded.
+        // The story tool's editor controller, if one is in the scene, returns to its home;
+        // otherwise exit_room goes to the server.
         EditorController editorController = FindFirstObjectByType(typeof(EditorController)) as EditorController;
         if (editorController)
         {
             editorController.LoadEditorScene();
+        }
+        else
+        {
+            GameFirebase.ExitRoom((int)state.GetStoryId());
+            NetworkHelper.SendExitRoom();
         }
     }
 

@@ -530,6 +530,8 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
             loadBundle.Invoke(() =>
             {
                 SetupCover();
+                SetupStoryDiamond();
+                SetupStoryTicket();
                 assetsConfig.LoadGallery(() =>
                 {
                     SetCollectionData();
@@ -541,6 +543,8 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         else
         {
             SetupCover();
+            SetupStoryDiamond();
+            SetupStoryTicket();
             SetCollectionData();
             UILoading.Close();
 

@@ -231,13 +231,18 @@ public class SceneNovelState : ISceneState
     }
 
     /// <summary>
-    /// Only returns to the editor scene when an EditorController exists; otherwise nothing happens
-    /// here.
+    /// Returns to the editor scene when an EditorController exists; otherwise sends exit_room to
+    /// the server.
     /// </summary>
     private void DoExitRoom(ulong storyId)
     {
         var editorController = UnityEngine.Object.FindFirstObjectByType(typeof(EditorController)) as EditorController;
         if (editorController) editorController.LoadEditorScene();
+        else
+        {
+            GameFirebase.ExitRoom((int)storyId);
+            NetworkHelper.SendExitRoom();
+        }
     }
 
     void CloseCheckpointDialog()
@@ -255,6 +260,7 @@ public class SceneNovelState : ISceneState
     {
         onSceneLoaded?.Invoke();
         onSceneLoaded = null;
+        NetworkHelper.SendSceneNovelAck();
     }
 
     // Called after scene loaded, setup UI component

@@ -20,7 +20,14 @@ public class RewardTests : ShopAndRewardsTest
     public void DailyLoginCheckIn()
     {
         AddLoadingOverlay();
+        var log = new System.IO.StringWriter();
+        Console.SetError(log);
+        RecvLogged(12201);
+        Assert.Empty(log.ToString());
         RecvDailyLogin(1, 60000, false, 1);
+        // open_daily_login_popup asks for the popup; its blocking screen's prefab is not in this build.
+        RecvLogged(12201);
+        Assert.Contains("at DialogBuilder.NewDailyLogin", log.ToString());
         var daily = State.GetDailyLogin();
         Assert.Equal((1, false), (daily._currentIndex, daily._isCheckedIn));
 

@@ -263,15 +263,17 @@ public class StoryTests : EngineTest
 // A novel room's state as Game.OnRecvSceneNovel builds it, on the game's receiver.
 public class NovelRoomTests : ShopAndRewardsTest
 {
+    private SceneNovelState NewRoom() => new SceneNovelState(new SceneNovelState.StateParam
+    {
+        GameState = State, Receiver = Game.GetReceiver(), Database = Game.GetDatabase(), ResourceLoader = Game.GetResourceLoader(),
+        DialogBuilder = Game.GetDialogBuilder(), IAP = Game.GetIAP(), RoomResourcePreloader = new RoomResourcePreloader(null, null), PreviousDialog = "", CurrentDialog = "",
+    });
+
     [Fact]
     public void EndOfEpisodeReachesTheRoomUntilItsCleanup()
     {
         var overlay = AddLoadingOverlay();
-        var room = new SceneNovelState(new SceneNovelState.StateParam
-        {
-            GameState = State, Receiver = Game.GetReceiver(), Database = Game.GetDatabase(), ResourceLoader = Game.GetResourceLoader(),
-            DialogBuilder = Game.GetDialogBuilder(), IAP = Game.GetIAP(), RoomResourcePreloader = new RoomResourcePreloader(null, null), PreviousDialog = "", CurrentDialog = "",
-        });
+        var room = NewRoom();
         void ShowPlayNext() => RecvLogged(1909, w => { w.WriteUint32(7); w.WriteVaryUlong(2); w.WriteVaryUlong(0); w.WriteUint8(0); });
 
         UILoading.Show();
@@ -282,6 +284,18 @@ public class NovelRoomTests : ShopAndRewardsTest
         UILoading.Show();
         ShowPlayNext();
         Assert.True(overlay.activeSelf);
+    }
+
+    // In the reader app (no story tool) the room acks its scene, and leaving it sends exit_room.
+    [Fact]
+    public void ReaderAppRoomAcksItsSceneAndLeavesThroughTheServer()
+    {
+        AddLoadingOverlay();
+        NewRoom().SceneLoaded();
+        Assert.Single(Sent(1006));
+
+        Recv(1029, w => w.WriteUint8(0));
+        StepUntil(() => Sent(1202).Count == 1);
     }
 
     [Fact]

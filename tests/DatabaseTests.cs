@@ -8,15 +8,13 @@ using Xunit;
 public class DatabaseTests : EngineTest
 {
     private readonly string shippedRoot = Addressables.RootFolder;
-    private readonly TextWriter stderr = Console.Error;
-    private readonly StringWriter log = new StringWriter();
+    private readonly StringWriter log;
     private string root;
 
-    public DatabaseTests() => Console.SetError(TextWriter.Synchronized(log));
+    public DatabaseTests() => log = CaptureErrors();
 
     public override void Dispose()
     {
-        Console.SetError(stderr);
         Addressables.RootFolder = shippedRoot;
         if (root != null) Directory.Delete(root, true);
         base.Dispose();

@@ -9,6 +9,8 @@ using Xunit;
 // Each test starts from an empty engine and its own PlayerPrefs file.
 public abstract class EngineTest : IDisposable
 {
+    private readonly TextWriter stderr = Console.Error;
+
     protected EngineTest()
     {
         EngineLoop.Reset();
@@ -36,8 +38,17 @@ public abstract class EngineTest : IDisposable
         return overlay;
     }
 
+    // Until the test ends, what is logged as an error (Debug.LogException writes to standard error) goes to the returned writer.
+    protected StringWriter CaptureErrors()
+    {
+        var log = new StringWriter();
+        Console.SetError(TextWriter.Synchronized(log));
+        return log;
+    }
+
     public virtual void Dispose()
     {
+        Console.SetError(stderr);
         EngineLoop.Reset();
         File.Delete(PlayerPrefs.FilePath);
     }

@@ -129,8 +129,7 @@ public class LoginTests : EngineTest
         StopServer();
         StartServer();
 
-        var log = new StringWriter();
-        Console.SetError(TextWriter.Synchronized(log));
+        var log = CaptureErrors();
         var again = NewClient();
         Assert.True(again.Login.AlreadyLogin());
         again.Login.LoginWithCurrentUser();

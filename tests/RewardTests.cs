@@ -20,8 +20,7 @@ public class RewardTests : ShopAndRewardsTest
     public void DailyLoginCheckIn()
     {
         AddLoadingOverlay();
-        var log = new System.IO.StringWriter();
-        Console.SetError(log);
+        var log = CaptureErrors();
         RecvLogged(12201);
         Assert.Empty(log.ToString());
         RecvDailyLogin(1, 60000, false, 1);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,19 +19,10 @@ public class ShopAdsTests : EngineTest
         // As the shop's OnBuyProduct (SceneHome) calls it.
         void Buy() => Utility.IAPPurchase(iap, "diamond_1", gameState.BoundAccount(), new DialogBuilder(null), callback, gameState);
 
-        var log = new StringWriter();
-        var stderr = Console.Error;
-        Console.SetError(log);
-        try
-        {
-            Buy();
-            Assert.True(overlay.activeSelf);
-            StepUntil(() => !iap._PurchasePending);
-        }
-        finally
-        {
-            Console.SetError(stderr);
-        }
+        var log = CaptureErrors();
+        Buy();
+        Assert.True(overlay.activeSelf);
+        StepUntil(() => !iap._PurchasePending);
         Assert.Equal((0, 0, 0), (complete, cancel, pending));
         Assert.Contains("PurchaseFailedType : Failure", log.ToString());
         Assert.False(overlay.activeSelf);

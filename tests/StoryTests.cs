@@ -124,13 +124,8 @@ public class StoryTests : EngineTest
     [Fact]
     public void LightNovelPageDecodesByTypeAndSkipsUnknown()
     {
-        var err = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        ICommand[] commands;
-        try
-        {
-            commands = Decoder.LightNovelDecode(@"
+        var log = CaptureErrors();
+        var commands = Decoder.LightNovelDecode(@"
 - type: light_novel_msg
   msg: Once upon a time
 - type: light_novel_msg
@@ -143,8 +138,6 @@ public class StoryTests : EngineTest
   msg: not a page type
 - type: checkpoint
 ", null);
-        }
-        finally { Console.SetError(err); }
 
         Assert.Equal(4, commands.Length);
         Assert.Equal(("Once upon a time", "left-indent"), (((LightNovelMessageCommand)commands[0]).Message, ((LightNovelMessageCommand)commands[0]).Align));
@@ -158,15 +151,8 @@ public class StoryTests : EngineTest
     [Fact]
     public void MalformedNovelEntriesTakeTheErrorPath()
     {
-        var err = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        ICommand[] commands;
-        try
-        {
-            commands = Decoder.NovelDecode("- nothing: here\n- shake: up\n- type: effect\n  effect: {rain: 1, snow: lots}\n- ending: true\n");
-        }
-        finally { Console.SetError(err); }
+        var log = CaptureErrors();
+        var commands = Decoder.NovelDecode("- nothing: here\n- shake: up\n- type: effect\n  effect: {rain: 1, snow: lots}\n- ending: true\n");
 
         Assert.Equal(ShakeCommand.Position.Me, ((ShakeCommand)commands[0]).Shake);
         Assert.Equal(("rain", true), ((EffectCommand)commands[1]).Effect.Single());

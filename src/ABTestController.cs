@@ -58,7 +58,7 @@ public class ABTestController : MonoBehaviour
             if (!p.ContainsKey(param.name)) {
 
                 //cast string to enum
-                System.Enum.TryParse(typeof(ParamValueType), param.type, true, out object parse);
+                if (!System.Enum.TryParse(typeof(ParamValueType), param.type, true, out object parse)) continue;
                 //convert to parse enum type
                 ParamValueType pvtype = (ParamValueType)parse;
 

@@ -435,7 +435,7 @@ public class AssetsConfig
             {
                 List<Dictionary<object, object>> dictionaries = new DeserializerBuilder().Build()
                     .Deserialize<List<Dictionary<object, object>>>(result);
-                foreach (var dictionary in dictionaries)
+                foreach (var dictionary in dictionaries ?? new List<Dictionary<object, object>>())
                 {
                     // Entries missing avatar, image or name are skipped without a warning. A
                     // repeated avatar key makes Dictionary.Add throw and stops the rest of the
@@ -528,7 +528,7 @@ public class AssetsConfig
             {
                 List<Dictionary<object, object>> dictionaries = new DeserializerBuilder().Build()
                     .Deserialize<List<Dictionary<object, object>>>(result);
-                foreach (var dictionary in dictionaries)
+                foreach (var dictionary in dictionaries ?? new List<Dictionary<object, object>>())
                 {
                     HashSet<string> actions = new HashSet<string>();
                     bool haveAnimation = false;

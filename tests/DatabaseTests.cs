@@ -111,5 +111,11 @@ public class DatabaseTests : EngineTest
         Assert.False(config.IsChatFrameObject("frame"));
         Assert.Equal("One", config.GetAvatarData("a1").Name);
         Assert.True(config.IsAnimateSticker(config.GetAnimateSticker("me", "a1"), "wave"));
+
+        // A story with no avatars yet still finishes loading.
+        File.WriteAllText(Path.Combine(story, "avatar.yaml"), "");
+        done = false;
+        new AssetsConfig(new RemoteAssetsLoader(external, new ResourceLoader(bundle, null, null)), bundle).LoadChatConfig("en", () => done = true);
+        StepUntil(() => done);
     }
 }

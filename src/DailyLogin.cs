@@ -63,6 +63,7 @@ public class DailyLogin
                 // The popup countdown writes back here, so reopening continues from the popup's
                 // count.
                 dailyTimeLeft = left;
+                _time = DateTime.Now;
             },
             onCountFinished = () =>
             {

@@ -384,11 +384,11 @@ public class DevConsole
         {
             // The key is resolved to locations first so that an unknown key only logs a warning.
             // Downloading is not attempted for it.
-            Addressables.LoadResourceLocationsAsync(param).Completed += oper =>
+            Addressables.LoadResourceLocationsAsync((string)param).Completed += oper =>
             {
                 if (oper.Result.Count > 0)
                 {
-                    AsyncOperationHandle handler = Addressables.DownloadDependenciesAsync(param);
+                    AsyncOperationHandle handler = Addressables.DownloadDependenciesAsync((string)param);
                     handler.Completed += completed =>
                     {
                         Debug.Log($"<color=orange> asset bundle '{param}' is loaded</color>");

@@ -59,6 +59,10 @@ public class FeedbackRelation : MonoBehaviour
                 init = true;
                 });
         }
+        else
+        {
+            init = true;
+        }
         if(_message != null)
         {
             _message.text = message;
@@ -135,7 +139,7 @@ public class FeedbackRelation : MonoBehaviour
 
     IEnumerator DoFadeIn(float targetAlpha, Action onComplete)
     {
-        // Blocks until Setup's image callback sets init; without an image loader init stays false.
+        // Blocks until Setup's image callback sets init; without an image loader Setup sets it directly.
         yield return new WaitUntil(() => init);
 
         float t = 0;

@@ -1371,9 +1371,9 @@ public class GameState
     private void SetLinearVolume(string name, float value)
     {
         // Values below 0.0001 are raised to it first, because the log of 0 is negative infinity
-        // and would not be a usable channel level. The result is 20 times the natural log of the
-        // 0–1 value, so 0.5 gives about -13.9 and 1.0 gives 0.
-        SoundController.SetVolumeChannel(name, Mathf.Log(value < 0.0001f ? 0.0001f : value) * 20);
+        // and would not be a usable channel level. The result is 20 times the base-10 log of the
+        // 0–1 value, so 0.5 gives about -6.0 and 1.0 gives 0.
+        SoundController.SetVolumeChannel(name, Mathf.Log10(value < 0.0001f ? 0.0001f : value) * 20);
     }
 
     public void SetStoryViewState(StoryViewState state)

@@ -28,7 +28,7 @@ public class ProfileTests : EngineTest
         LobbyNet.Recv(game.GetReceiver(), 1103, 0UL, 40UL, 1UL, 75UL, 0UL, 2UL, 3UL);
 
         var state = game.GetGameState();
-        Assert.Equal(20 * MathF.Log(0.4f), Mixer("MusicVolume"), 3);
+        Assert.Equal(20 * MathF.Log10(0.4f), Mixer("MusicVolume"), 3);
         Assert.Equal(-80f, Mixer("SoundVolume"));
         Assert.False(VibrateManager.is_vibrate_on);
         Assert.Equal((GameType.FASTEST_NOVEL_TEXT_SPEEDS, 4f), (state.GetNovelTextSpeed(), state.GetChatBalloonSpeed()));

@@ -24,8 +24,8 @@ public class NotchShrink : MonoBehaviour
 
 		float deltaHeight = 0;
 		Rect safe = SafeArea.GetSafeArea();
-		var heightTop = safe.yMin * ratio;
-		var heightBot = (Screen.height - safe.yMax) * ratio;
+		var heightTop = (Screen.height - safe.yMax) * ratio;
+		var heightBot = safe.yMin * ratio;
 
 		if (top)
 		{

@@ -270,7 +270,8 @@ public class NovelController
 
                 // Focus only moves when the speaker currently occupies a slot; otherwise the
                 // previous focus stays.
-                if (FindCharacterSlot(name, out var characterSlot))
+                if (FindCharacterSlot(name.Equals("me") && !string.IsNullOrEmpty(avatarId) ? avatarId : name,
+                        out var characterSlot))
                 {
                     if (uiNovelBG)
                         uiNovelBG.FocusSlot(characterSlot);

@@ -24,7 +24,7 @@ public class PacketDebug
 		};
 		receiver.OnNewUserData += delegate(uint user_id, string password)
 		{
-			UnityEngine.MonoBehaviour.print(string.Format("RecvNewUserData({0}, {1})", user_id, password));
+			UnityEngine.MonoBehaviour.print(string.Format("RecvNewUserData({0}, {1})", user_id, "***"));
 		};
 		receiver.OnInvalidProtocolVersion += delegate
 		{

@@ -13,12 +13,14 @@ namespace Pritaza.UIKit
     {
         Func<int, T2, T1> funcConv;
 
+        ObservableCollection<T2> source;
+
         public BindDataModel() { }
 
         public void BindData(ObservableCollection<T2> data, Func<int, T2, T1> conv)
         {
             // Unbinding clears the converter, so the new one has to be assigned after this call.
-            this.UnbindData(data);
+            this.UnbindData(this.source ?? data);
 
             this.funcConv = conv;
 
@@ -27,6 +29,7 @@ namespace Pritaza.UIKit
             this.list.CollectionChanged += this.Update;
 
             data.CollectionChanged += SourceUpdate;
+            this.source = data;
         }
 
         public void UnbindData(ObservableCollection<T2> data)
@@ -43,7 +46,7 @@ namespace Pritaza.UIKit
                 case NotifyCollectionChangedAction.Add:
                     {
                         for (int i = 0; i < e.NewItems.Count; ++i)
-                            this.list.Add(this.funcConv(e.NewStartingIndex + i, (T2)e.NewItems[i]));
+                            this.list.Insert(e.NewStartingIndex + i, this.funcConv(e.NewStartingIndex + i, (T2)e.NewItems[i]));
                         break;
                     }
                 case NotifyCollectionChangedAction.Remove:

@@ -10,13 +10,16 @@ namespace Pritaza.UIKit
     /// </summary>
     public class BindDataModel<T> : BaseDataModel<T>
     {
+        private ObservableCollection<T> source;
+
         public BindDataModel() { }
 
         public void BindData(ObservableCollection<T> data)
         {
             // Unhooking first keeps binding the same collection twice from adding a second
             // handler.
-            this.UnbindData(data);
+            this.UnbindData(this.source ?? data);
+            this.source = data;
             // The new copy has no subscribers from earlier views. Controllers learn of it only
             // through further item events.
             this.list = new ObservableCollection<T>(data.ToList());
@@ -36,10 +39,10 @@ namespace Pritaza.UIKit
             {
                 case NotifyCollectionChangedAction.Add:
                     {
-                        // Items are appended at the end. This matches the source only when the
-                        // source itself appended.
+                        // Items are inserted at the source's index, so the copy keeps the
+                        // source's order.
                         for (int i = 0; i < e.NewItems.Count; ++i)
-                            this.list.Add((T)e.NewItems[i]);
+                            this.list.Insert(e.NewStartingIndex + i, (T)e.NewItems[i]);
                         break;
                     }
                 case NotifyCollectionChangedAction.Remove:

@@ -95,8 +95,8 @@ namespace Pritaza.UIKit
 		{
 			this.dataViewFilter = filter;
 			
-			// With no views yet, the new filter simply applies on the next build.
-			if (this.viewItem.Count != 0)
+			// Without a model, a factory and an update, the new filter simply applies on the next build.
+			if (this.Model != null && this.dataViewFactory != null && this.dataViewUpdate != null)
 			{
 				this.Rebuild();
 			}
@@ -134,8 +134,8 @@ namespace Pritaza.UIKit
 			this.dataModelEvent.OnDumpData += this.OnDumpData;
 			this.dataModelEvent.OnClearItem += this.Rebuild;
 			this.dataModelEvent.OnUpdateItem += this.OnUpdateItem;
-			this.dataModelEvent.OnAddItem += this.OnAddItem;
-			this.dataModelEvent.OnRemoveItem += this.OnRemoveItem;
+			this.dataModelEvent.OnAddItem += this.OnModelAddItem;
+			this.dataModelEvent.OnRemoveItem += this.OnModelRemoveItem;
 		}
 
 		private void CleanupModel()
@@ -143,8 +143,42 @@ namespace Pritaza.UIKit
 			this.dataModelEvent.OnDumpData -= this.OnDumpData;
 			this.dataModelEvent.OnClearItem -= this.Rebuild;
 			this.dataModelEvent.OnUpdateItem -= this.OnUpdateItem;
-			this.dataModelEvent.OnAddItem -= this.OnAddItem;
-			this.dataModelEvent.OnRemoveItem -= this.OnRemoveItem;
+			this.dataModelEvent.OnAddItem -= this.OnModelAddItem;
+			this.dataModelEvent.OnRemoveItem -= this.OnModelRemoveItem;
+		}
+
+		private void OnModelAddItem(int at, T value)
+		{
+			this.ShiftViews(at, 1);
+			this.OnAddItem(at, value);
+		}
+
+		private void OnModelRemoveItem(int at)
+		{
+			this.OnRemoveItem(at);
+			this.ShiftViews(at + 1, -1);
+		}
+
+		private void ShiftViews(int from, int delta)
+		{
+			var moved = new List<KeyValuePair<int, StorageData>>();
+			foreach (var item in this.viewItem)
+			{
+				if (item.Key >= from)
+					moved.Add(item);
+			}
+
+			foreach (var item in moved)
+			{
+				this.viewItem.Remove(item.Key);
+				this.viewIndex.Remove(item.Key);
+			}
+
+			foreach (var item in moved)
+			{
+				this.viewItem.Add(item.Key + delta, item.Value);
+				this.viewIndex.Add(item.Key + delta);
+			}
 		}
 
 		private void OnDumpData(IReadOnlyList<T> obj)
@@ -219,7 +253,10 @@ namespace Pritaza.UIKit
 			data.Cleanup?.Invoke();
 			this.dataViewUpdate.UpdateData(data.GameObject, value);
 			if (this.dataViewCleanup != null)
+			{
 				data.Cleanup = () => this.dataViewCleanup.CleanupData(data.GameObject, value);
+				this.viewItem[at] = data;
+			}
 		}
 
 		/// <summary>

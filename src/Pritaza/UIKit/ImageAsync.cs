@@ -64,12 +64,13 @@ namespace Pritaza.UIKit
             // Taken before the loader runs, so a callback that arrives synchronously still passes
             // the check.
             var check = ++this.counter;
+            this.onSpriteLoaded = null;
 
             if (base.gameObject.activeInHierarchy)
             {
                 // A delayed coroutine shows the loading state only if the sprite hasn't arrived
                 // first, since arrival stops this coroutine.
-                this.coroutine = StartCoroutine(this.Delay(100, this.ShowLoading));
+                this.coroutine = StartCoroutine(this.Delay(0.1f, this.ShowLoading));
                 action?.Invoke(x =>
                 {
                     if (!this.image || (check != this.counter))
@@ -135,7 +136,7 @@ namespace Pritaza.UIKit
             this.image.CrossFadeAlpha(0, 0, false);
             this.onLoading.Invoke();
             // This coroutine isn't stored, so new requests don't stop it and the hold still ends.
-            StartCoroutine(this.Delay(500, () =>
+            StartCoroutine(this.Delay(0.5f, () =>
             {
                 this.blockLoaded = false;
                 this.onSpriteLoaded?.Invoke();

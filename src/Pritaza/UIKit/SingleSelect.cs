@@ -70,8 +70,8 @@ namespace Pritaza.UIKit {
                     SetSelect(-1);
                 }
             }
-            else if (selectTab >= togglesList.Count - 1) {
-                SetSelect(togglesList.Count - 2);
+            if (selectTab > index) {
+                selectTab--;
             }
 
             togglesList.RemoveAt(index);
@@ -177,9 +177,11 @@ namespace Pritaza.UIKit {
         }
 
         void SetupToggle(Toggle toggle, int index) {
-            // This adds a new index component on each call. A toggle set up twice gets two such
-            // components.
-            SingleSelectIndexData indexData = toggle.gameObject.AddComponent<SingleSelectIndexData>();
+            // This reuses the toggle's index component, adding one only if none exists yet.
+            SingleSelectIndexData indexData = toggle.GetComponent<SingleSelectIndexData>();
+            if (indexData == null) {
+                indexData = toggle.gameObject.AddComponent<SingleSelectIndexData>();
+            }
             indexData.Index = index;
             // Setup resets each toggle to interactable and off. Any inspector state on the toggle
             // is lost.

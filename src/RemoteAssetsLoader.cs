@@ -266,7 +266,7 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
     private readonly Dictionary<string, object>[] cache = new Dictionary<string, object>[Enum.GetValues(typeof(AssetsType)).Length];
 
     /// <summary>
-    /// Callbacks waiting on a load in progress, keyed by type then name, so a second request for
+    /// Callbacks waiting on a load in progress, keyed by type then name and asset class, so a second request for
     /// the same asset joins the first instead of loading it twice.
     /// </summary>
     private readonly Dictionary<string, List<object>>[] loading = new Dictionary<string, List<object>>[Enum.GetValues(typeof(AssetsType)).Length];
@@ -398,10 +398,10 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
     /// </summary>
     private void Load<T>(AssetsType type, string name, Action<T> callback, Action<string, Action<IAssetsCache<T>>> fallback) where T : UnityEngine.Object
     {
-        if (cache[(int)type].TryGetValue(name, out var result))
+        var key = name + "|" + typeof(T).FullName;
+        if (cache[(int)type].TryGetValue(key, out var result))
         {
-            // An entry cached under the same type and name but with a different T fails this cast
-            // and falls through to a fresh load.
+            // Entries are keyed by name and T, so an entry of another T is never found here.
             var value = result as IAssetsCache<T>;
             if (value != null)
             {
@@ -411,15 +411,15 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
             }
         }
 
-        if (loading[(int)type].ContainsKey(name))
+        if (loading[(int)type].ContainsKey(key))
         {
-            loading[(int)type][name].Add(callback);
+            loading[(int)type][key].Add(callback);
         }
         else
         {
             // The first request creates the waiting list and is the only one that starts a bundle
             // load.
-            loading[(int)type].Add(name, new List<object>{ callback });
+            loading[(int)type].Add(key, new List<object>{ callback });
 
             addressableBundle.Load<T>(AssetsTypePrefix[(int)type] + "/" + name, (result) =>
             {
@@ -427,7 +427,7 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
                 // name checks the cache again.
                 Action<T> invokeAll = (assetsResult) =>
                 {
-                    if (loading[(int)type].TryGetValue(name, out var callbacks))
+                    if (loading[(int)type].TryGetValue(key, out var callbacks))
                     {
                         foreach (var action in callbacks)
                         {
@@ -435,15 +435,15 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
                             realCallback?.Invoke(assetsResult);
                         }
 
-                        loading[(int) type].Remove(name);
+                        loading[(int) type].Remove(key);
                     }
                 };
 
                 if (result != null && result.Data != null)
                 {
                     // Dictionary.Add throws if the name is already cached, so the cache must be
-                    // filled only once per type and name, which the loading list ensures.
-                    cache[(int) type].Add(name, new AssetsCache<T>(result.Data));
+                    // filled only once per type, name and T, which the loading list ensures.
+                    cache[(int) type].Add(key, new AssetsCache<T>(result.Data));
 
                     invokeAll(result.Data.Result[0]);
                 }
@@ -457,7 +457,7 @@ public class RemoteAssetsLoader : AssetsLoader, IDisposable
                     {
                         if (fallbackResult != null)
                         {
-                            cache[(int)type].Add(name, fallbackResult);
+                            cache[(int)type].Add(key, fallbackResult);
                             
                             invokeAll(fallbackResult.Result[0]);
                         }

@@ -46,7 +46,7 @@ public static class RewardAds
 		// handler stay in place.
 		if (!rewardAdsByChannel.ContainsKey(channel))
 		{
-			ads.RegisterRewardAdsReady(OnReady);
+			ads?.RegisterRewardAdsReady(OnReady);
 			rewardAdsByChannel.Add(channel, ads);
 		}
 	}

@@ -75,6 +75,8 @@ public class StoryTests : EngineTest
         LocalStoryVariable.Remove("love");
         var go = Choose(1);
         Assert.Equal(new[] { "Go", "Bye" }, go.TakeWhile(c => c is not EndRoomCommand).OfType<NovelMessageCommand>().Select(m => m.Message));
+        // A choice may leave out its state.
+        Assert.Null(((NovelChoiceCommand)Decoder.NovelDecode("- choice: [{msg: Ok, goto: go}]\n  character: ann\n").Single()).State);
     }
 
     [Fact]
@@ -119,6 +121,8 @@ public class StoryTests : EngineTest
         var next = LocalStoryHelper.GetCommandUntilAskFromLabel(((GotoCommand)sent[1]).label);
         Assert.Equal("See you", ((ChatMessageCommand)next[0]).Message);
         Assert.IsType<EndRoomCommand>(next.Last());
+        // A choice may leave out its state.
+        Assert.Null(((ChatChoiceCommand)Decoder.ChatDecode("- choice: [{msg: Ok, goto: end}]\n  avatar: me\n").Single()).State);
     }
 
     [Fact]
@@ -136,6 +140,7 @@ public class StoryTests : EngineTest
   width: 300
 - type: novel_msg
   msg: not a page type
+- msg: no type at all
 - type: checkpoint
 ", null);
 

@@ -136,7 +136,7 @@ namespace RoomCommand
 
         private static readonly Func<IDictionary<object, object>, Func<string, string>, ICommand> novelChoiceCommandDecoder =
             (IDictionary<object, object> x, Func<string, string> y) =>
-                new NovelChoiceCommand(ChoiceCommandDecoder(x).ToArray(), x["character"]?.ToString() ?? "",x["state"]?.ToString());
+                new NovelChoiceCommand(ChoiceCommandDecoder(x).ToArray(), x["character"]?.ToString() ?? "",x.ContainsKey("state") ? x["state"]?.ToString() : null);
 
         private static readonly Func<IDictionary<object, object>, Func<string, string>, ICommand> novelCharacterCommandDecoder =
             (IDictionary<object, object> x, Func<string, string> y) =>
@@ -269,7 +269,7 @@ namespace RoomCommand
                 float delay = 1.0f;
                 if (x.ContainsKey("delay"))
                     delay = float.TryParse(x["delay"]?.ToString() ?? "", out var time) ? time : 1.0f;
-                return new ChatChoiceCommand(ChoiceCommandDecoder(x).ToArray(),x["avatar"]?.ToString() ?? "", delay,x["state"]?.ToString());
+                return new ChatChoiceCommand(ChoiceCommandDecoder(x).ToArray(),x["avatar"]?.ToString() ?? "", delay,x.ContainsKey("state") ? x["state"]?.ToString() : null);
             };
         
         private static readonly Func<IDictionary<object, object>, Func<string, string>, ICommand> conclusionImageCommandDecoder =
@@ -525,7 +525,7 @@ namespace RoomCommand
             {
                 foreach (var commandDictionary in commandList)
                 {
-                    string type = (commandDictionary["type"]?.ToString());
+                    string type = commandDictionary.ContainsKey("type") ? commandDictionary["type"]?.ToString() : null;
                     
                     if (type != null && decodelist.TryGetValue(type, out var decoder))
                     {

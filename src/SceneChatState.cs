@@ -141,6 +141,8 @@ public class SceneChatState : ISceneState
     {
         Receiver.OnChatDialog -= OnReciveDialog;
         Receiver.OnPreviousDialog -= OnRecvPreviousDialog;
+        StoryResourcePreloader.OnLoading -= Loading;
+        StoryResourcePreloader.OnLoaded -= Loaded;
         if (GameState == null) return;
         var wallet = GameState.GetWallet();
         if (wallet != null)

@@ -102,8 +102,18 @@ public static class SceneLoader
             // The new scene becomes current only after its receiver has the state, so the next
             // request cleans up the right scene.
             currentScene = sceneState;
-            state = State.Idle;
-            LoadScene();
+            if (loadList.Count == 0)
+            {
+                state = State.Idle;
+            }
+            else
+            {
+                state = State.Cleanup;
+                currentScene.OnCleanup(() =>
+                {
+                    LoadScene();
+                });
+            }
         });
         SceneManager.LoadSceneAsync(sceneName);
     }

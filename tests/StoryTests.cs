@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using RoomCommand;
 using Xunit;
 
@@ -301,5 +303,48 @@ public class NovelRoomTests : ShopAndRewardsTest
         LobbyNet.Recv(receiver, 1834, 0, 0, 0, "fav", "Favorites", 0, "end", "Ended", 0);
         smooth.LoadSceneNovel("ep1", "s1", fresh.Add);
         Assert.Equal(new[] { true, false, true }, fresh);
+    }
+}
+
+// Scene changes go through SceneLoader, which cleans up each scene before the next one loads.
+public class SceneChangeTests : EngineTest
+{
+    private class Room : ISceneState
+    {
+        public readonly List<string> Cleaned;
+        public readonly string Name;
+        public Room(string name, List<string> cleaned) => (Name, Cleaned) = (name, cleaned);
+        public void OnCleanup(Action callback) { Cleaned.Add(Name); callback(); }
+    }
+
+    // What each scene's main camera carries.
+    private class RoomReceiver : MonoBehaviour, ISceneStateReceiver<Room>
+    {
+        public void OnRecvState(Room state) { }
+    }
+
+    private static void AddCamera(Scene scene, LoadSceneMode mode)
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        camera.AddComponent<RoomReceiver>();
+    }
+
+    [Fact]
+    public void BackToBackChangesCleanUpTheSceneInBetween()
+    {
+        SceneManager.sceneLoaded += AddCamera;
+        try
+        {
+            var cleaned = new List<string>();
+            SceneLoader.LoadScene("Home", new Room("Home", cleaned));
+            SceneLoader.LoadScene("Story", new Room("Story", cleaned));
+            StepUntil(() => SceneManager.GetActiveScene().name == "Story");
+            Assert.Equal(new[] { "Home" }, cleaned);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= AddCamera;
+        }
     }
 }

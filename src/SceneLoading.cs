@@ -98,7 +98,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 		// over the task list.
 		Resources.UnloadUnusedAssets().completed += delegate
 		{
-			if (!state.UseProgressBar)
+			if (!state.UseProgressBar && state.LoadingTasks != null)
 			{
 				if (fadeUp && sceneFadeUp != null)
 				{

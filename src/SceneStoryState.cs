@@ -125,7 +125,7 @@ public class SceneStoryState : ISceneState
     Episode = param.episode;
 
     // V2 - Story Type
-    StoryType = Enum.Parse<StoryCategoryType>(param.StoryType);
+    Enum.TryParse(param.StoryType, out StoryType);
 
     // V2 - Discount
     Discount = param.Discount;

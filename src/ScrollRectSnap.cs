@@ -41,6 +41,7 @@ public class ScrollRectSnap : MonoBehaviour
     private bool is_end;
     private int dragIndex;
     private Action endCallback;
+    private string confirmLabel;
 
     public struct Param
     {
@@ -131,24 +132,35 @@ public class ScrollRectSnap : MonoBehaviour
         distanceDrag = new float[imgCount];
         distReposition = new float[imgCount];
 
+        if (imgCount == 0) return;
+
         //Get the distance between images
-        imgDistance = (int)Mathf.Abs(images[1].anchoredPosition.x - images[0].anchoredPosition.x);
+        imgDistance = imgCount > 1 ? (int)Mathf.Abs(images[1].anchoredPosition.x - images[0].anchoredPosition.x) : (int)images[0].rect.width;
 
         bullets[0].SetActive(true);
         if (nextBtn != null)
         {
-            // Listeners are added on every Setup call, so repeated setups stack extra
-            // Next/Previous calls per click.
-            nextBtn.onClick.AddListener(() => Next());
+            // A listener left from an earlier Setup call is removed first, so each click
+            // runs Next/Previous once.
+            nextBtn.onClick.RemoveListener(Next);
+            nextBtn.onClick.AddListener(Next);
         }
 
         if (previousBtn != null)
         {
-            previousBtn.onClick.AddListener(() => Previous());
+            previousBtn.onClick.RemoveListener(Previous);
+            previousBtn.onClick.AddListener(Previous);
         }
 
         // Confirm initially advances; it switches to closing once the last image is reached.
         endCallback = Next;
+        if (is_end)
+        {
+            confirmBtn.transform.Find("Text").GetComponent<Text>().text = confirmLabel;
+        }
+        is_end = false;
+        active_button = false;
+        if (nextBtn != null) nextBtn.interactable = true;
 
         init = true;
     }
@@ -285,6 +297,7 @@ public class ScrollRectSnap : MonoBehaviour
                     nextBtn.interactable = false;
 
                     var txt = confirmBtn.transform.Find("Text").GetComponent<Text>();
+                    confirmLabel = txt.text;
                     txt.text = "DialogButtonConfirm";
 
                     endCallback = () =>

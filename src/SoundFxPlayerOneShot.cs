@@ -15,8 +15,8 @@ public class SoundFxPlayerOneShot : MonoBehaviour
 
     public void Play()
     {
-        // Returns only when both are missing.
-        if (!channel && string.IsNullOrEmpty(sound))
+        // Returns when either is missing.
+        if (!channel || string.IsNullOrEmpty(sound))
         {
             return;
         }

@@ -322,7 +322,7 @@ public class SwipeMenu : MonoBehaviour
         {
             objContent.GetComponent<RectTransform>().offsetMin = limitStartPos;
             objContent.GetComponent<RectTransform>().offsetMax = limitStartPos;
-            buttonLeft.gameObject.SetActive(false);
+            if (buttonLeft != null) buttonLeft.gameObject.SetActive(false);
         }
         else if (
                  Mathf.Round(objContent.GetComponent<RectTransform>().offsetMin.x) <=
@@ -330,12 +330,12 @@ public class SwipeMenu : MonoBehaviour
         {
             objContent.GetComponent<RectTransform>().offsetMin = limitEndPos;
             objContent.GetComponent<RectTransform>().offsetMax = limitEndPos;
-            buttonRight.gameObject.SetActive(false);
+            if (buttonRight != null) buttonRight.gameObject.SetActive(false);
         }
         else
         {
-            buttonLeft.gameObject.SetActive(true);
-            buttonRight.gameObject.SetActive(true);
+            if (buttonLeft != null) buttonLeft.gameObject.SetActive(true);
+            if (buttonRight != null) buttonRight.gameObject.SetActive(true);
         }
     }
 

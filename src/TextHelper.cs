@@ -71,7 +71,12 @@ public class TextHelper
             // ตรวจสอบเงื่อนไขหลังขึ้นบรรทัดใหม่
             if (haveLimitLine && currentLine >= limitLine)
             {
-                return TruncateWithEllipsis(result.ToString(), word, fixWidth, font, size, style, scaleFactor, splitChar);
+                string textSoFar = result.ToString();
+                if (textSoFar.EndsWith("\n"))
+                {
+                    textSoFar = textSoFar.Substring(0, textSoFar.Length - 1);
+                }
+                return TruncateWithEllipsis(textSoFar, word, fixWidth, font, size, style, scaleFactor, splitChar);
             }
 
             // เพิ่มคำลงในบรรทัด
@@ -106,7 +111,7 @@ public class TextHelper
 
         // Grows the word 3 characters at a time; at the first length that does not fit, it steps
         // back one group. If even 3 do not fit, it returns null so the caller falls back.
-        for (int charsToTake = 3; charsToTake <= word.Length; charsToTake += 3)
+        for (int charsToTake = 3; charsToTake < word.Length + 3; charsToTake += 3)
         {
             int safeCharsToTake = Mathf.Min(charsToTake, word.Length);
             string testText = currentText + word.Substring(0, safeCharsToTake) + "...";
@@ -138,7 +143,7 @@ public class TextHelper
             return "...";
         }
         // Removes at most 10 characters. A result is accepted once it plus the offset is shorter
-        // than the original text; otherwise 10 are cut.
+        // than the maximum width; otherwise 10 are cut.
         int maxCharsToRemove = Mathf.Min(10, text.Length);
 
         var lengthWordData = GetWordData(font, size, style, text, scaleFactor, splitChar);
@@ -152,7 +157,7 @@ public class TextHelper
             string truncatedText = text.Substring(0, keepLength) + "...";
 
             var wordData = GetWordData(font, size, style, truncatedText, scaleFactor, splitChar);
-            if (wordData.Item2 + ellipsisOffset < textLength)
+            if (wordData.Item2 + ellipsisOffset < maxWidth)
             {
                 return truncatedText;
             }
@@ -202,9 +207,8 @@ public class TextHelper
             // ตรวจสอบการขึ้นบรรทัดใหม่อัตโนมัติ
             if (!noAutoEnter && !lineStart && (lenLine + len) > fixWidth)
             {
-                // Once the limit is reached no break is added, so words run on in the current
-                // line.
-                if (!HAS_LIMIT || currentLine < LIMIT_LINE)
+                // Once the last allowed line is full, output stops.
+                if (!HAS_LIMIT || currentLine + 1 < LIMIT_LINE)
                 {
                     result.Append("\n");
                     currentLine++;
@@ -213,6 +217,10 @@ public class TextHelper
 
                     // ตัดช่องว่างหน้าบรรทัด
                     word = word.TrimStart(' ');
+                }
+                else
+                {
+                    break;
                 }
             }
 
@@ -265,13 +273,12 @@ public class TextHelper
         var canvasObj = new GameObject();
         var canvas = canvasObj.AddComponent<Canvas>();
         TextMeshProUGUI tmp = canvasObj.AddComponent<TextMeshProUGUI>();
-        // The space width is measured before font, size and style are set, so it uses the
-        // component defaults.
-        float spaceWidth = TextHelper.GetSpaceWidth(tmp);
         canvas.scaleFactor = scale_factor;
         tmp.font = font;
         tmp.fontSize = size;
         tmp.textStyle = style;
+        // The space width is measured after font, size and style are set.
+        float spaceWidth = TextHelper.GetSpaceWidth(tmp);
 
         var wordDataList = new List<WordData>();
 

@@ -152,10 +152,10 @@ public class ToolAssetsLoader : AssetsLoader
         var path = Path.Combine(Application.dataPath, "../../../Data/assets/Assets/AddressablesAsset/character/" + name.ToLower());
 
         var ab = AssetBundle.LoadFromFile(Path.GetFullPath(path));
-        // If the bundle cannot be opened, the coroutine ends without calling the callback, so the
-        // caller gets no result at all.
+        // If the bundle cannot be opened, the callback receives null and the coroutine ends.
         if (ab == null)
         {
+            callback?.Invoke(null);
             yield break;
         }
 

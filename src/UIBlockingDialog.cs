@@ -42,8 +42,8 @@ public class UIBlockingDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if no instance has woken yet. An earlier timer is not stopped, so it can close a
-    /// later dialog early.
+    /// Throws if no instance has woken yet. An earlier timer is stopped before a new one
+    /// starts.
     /// </summary>
     public static void Show(string content, float delay = 10f, Action onClose = null)
     {   
@@ -55,6 +55,11 @@ public class UIBlockingDialog : MonoBehaviour
         if (dialog != null)
         {
             dialog.SetActive(true);
+        }
+
+        if (coroutine != null)
+        {
+            instance.StopCoroutine(coroutine);
         }
 
         coroutine = instance.StartCoroutine(Delay(delay));

@@ -78,9 +78,9 @@ public class UICategory : MonoBehaviour
         userId = param.UserId;
         storyParams = param.StoryParams;
         index = param.Index;
-        // Page 0 for an empty category, page 1 otherwise; throws if StoryParams is null.
+        // Page 0 for an empty or missing category, page 1 otherwise.
         if (pageSelecter != null)
-            pageSelecter.SetSelectPage(storyParams.Length == 0 ? 0 : 1);
+            pageSelecter.SetSelectPage(storyParams == null || storyParams.Length == 0 ? 0 : 1);
         
         // A default param means nothing to show, so setup stops after the page selection.
         if (storyTemplate == null || parent == null || param.Equals(default(CategoryParam)))

@@ -269,7 +269,7 @@ public class UICategoryContent : MonoBehaviour
     private void RemovePlaceHolderCategory()
     {
         if (placeholderCategory == null) return;
-        Destroy(placeholderCategory);
+        DestroyImmediate(placeholderCategory);
     }
     
     /// <summary>

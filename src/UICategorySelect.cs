@@ -35,7 +35,7 @@ public class UICategorySelect : MonoBehaviour
         
         UICategorySelectContent selectedContent;
         
-        if(_selectingIndex >= 0)
+        if(_selectingIndex >= 0 && _selectingIndex < _contentList.Count)
         {
             var oldContent = _contentList[_selectingIndex];
             if (oldContent)

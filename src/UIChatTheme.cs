@@ -52,8 +52,7 @@ public class UIChatTheme : MonoBehaviour
         {
             if (!param.HeaderSprite)
             {
-                // A default (all-zero) color counts as unset here, but line 472 still applies it
-                // unconditionally.
+                // A default (all-zero) color counts as unset here.
                 if (!param.HeaderColor.Equals(new Color()))
                     header.color = param.HeaderColor;
             }
@@ -62,8 +61,8 @@ public class UIChatTheme : MonoBehaviour
                 // A sprite named "default" keeps the prefab header sprite.
                 if (!param.HeaderSprite.name.Equals("default"))
                     header.sprite = param.HeaderSprite;
+                header.color = param.HeaderColor;
             }
-            header.color = param.HeaderColor;
         }
 
         if (headerText)

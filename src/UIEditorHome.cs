@@ -150,6 +150,7 @@ public class UIEditorHome : MonoBehaviour
                     }
                 }
                 _selectRoomLabel.value = currentIndex;
+                _selectRoomLabel.RefreshShownValue();
                 _selectRoomLabel.onValueChanged.AddListener((index) => 
                 {
                     if(_roomLabelIndexes.TryGetValue(index, out var value))
@@ -210,11 +211,11 @@ public class UIEditorHome : MonoBehaviour
             {
                 // currentPage is read when the callback runs; by then ActiveObjPage has already
                 // set it to page, so the new page is the one hidden.
-                ActiveObjPage(page, true, () => HidePage(currentPage, null));
+                ActiveObjPage(page, true, () => HidePage(currentPage, onComplete));
             }
             else
             {
-                ActiveObjPage(page, true, () => ActiveObjPage(currentPage, false));
+                ActiveObjPage(page, true, () => { ActiveObjPage(currentPage, false); onComplete?.Invoke(); });
             }
         }
         else if (currentPage < page)
@@ -223,11 +224,11 @@ public class UIEditorHome : MonoBehaviour
             {
                 UIFadeTransitionHelper.StopFade(_pages[(int)page]);
             }
-            ActiveObjPage(page, true, () => ActiveObjPage(currentPage, false));
+            ActiveObjPage(page, true, () => { ActiveObjPage(currentPage, false); onComplete?.Invoke(); });
         }
         else if (currentPage == page)
         {
-            ActiveObjPage(page, true);
+            ActiveObjPage(page, true, onComplete);
         }
     }
     public void HideObjPage(Page page)
@@ -258,8 +259,8 @@ public class UIEditorHome : MonoBehaviour
         {
             if (currentPage > page)
             {
-                // onComplete is never invoked on this backwards path.
-                ActiveObjPage(page, true, () => HidePage(currentPage, null));
+                // onComplete runs once the previous page has faded out.
+                ActiveObjPage(page, true, () => HidePage(currentPage, onComplete));
             }
             else if (currentPage < page)
             {

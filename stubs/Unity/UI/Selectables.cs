@@ -294,6 +294,9 @@ namespace UnityEngine.UI
             }
         }
 
+        // The shown caption is drawn by the engine's renderer, which is not rebuilt here.
+        public void RefreshShownValue() { }
+
         public void ClearOptions()
         {
             m_Options.Clear();

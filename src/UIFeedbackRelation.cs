@@ -65,8 +65,7 @@ public class UIFeedbackRelation : MonoBehaviour
             return;
         }
 
-        // A popup is only counted as showing once its fade-in ends, so overlapping fade-ins can
-        // exceed this limit.
+        // A popup is counted as showing from the start of its fade-in.
         if (_showingList.Count == MAX_SHOW)
         {
             return;
@@ -84,6 +83,7 @@ public class UIFeedbackRelation : MonoBehaviour
         {
             f.TranslatePos(posOffset, 1f, 0.3f);
         }
+        _showingList.Add(feedback);
         feedback.FadeIn(1f, () => OnFadeInSuccess(feedback));
     }
 
@@ -94,7 +94,6 @@ public class UIFeedbackRelation : MonoBehaviour
             return;
         }
 
-        _showingList.Add(feedbackObj);
         feedbackObj.Idle(IDLE_TIME, () =>
         {
             _showingList.Remove(feedbackObj);

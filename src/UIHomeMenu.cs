@@ -331,9 +331,8 @@ public class UIHomeMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only updates belonging to the story on show are applied. A null timer falls back to the free
-    /// flag, so an expired or cleared pass shows page 1 whatever the currency or ads. Ads are not
-    /// considered in this path.
+    /// Only updates belonging to the story on show are applied. An expired or cleared pass falls
+    /// back to the free flag, then remaining ads, then currency.
     /// </summary>
     private void OnUpdatePlayStorySelector(StoryContent.StoryPassCooldownTimerData obj) {
         if (storyMenuParam.StoryId != obj.StoryId) {
@@ -344,18 +343,20 @@ public class UIHomeMenu : MonoBehaviour {
             playerStorySelector.SetSelectPage(obj.Timer.HasValue
                 ? storyMenuParam.IsFree || (obj.Timer.Value - DateTime.Now).TotalSeconds > 0
                     ? 0
-                    : 1
+                    : storyMenuParam.AdsRemain > 0 ? 3 :
+                    storyMenuParam.Cost.currency == CurrencyType.Ticket ? 1 : 2
                 : storyMenuParam.IsFree
                     ? 0
-                    : 1);
+                    : storyMenuParam.AdsRemain > 0 ? 3 :
+                    storyMenuParam.Cost.currency == CurrencyType.Ticket ? 1 : 2);
         }
 
         UpdatePlayStoryButtonAction();
     }
 
     /// <summary>
-    /// With a pass timer, only pages 0 and 1 are used. Without one, the priority is free, then ads,
-    /// then currency. Any currency other than Coin selects page 2.
+    /// A pass timer still in the future selects page 0. Otherwise the priority is free, then ads,
+    /// then currency. Any currency other than Ticket selects page 2.
     /// </summary>
     private void UpdatePlayStorySelecter(int ads) {
         var param = storyMenuParam;
@@ -365,7 +366,8 @@ public class UIHomeMenu : MonoBehaviour {
                 playerStorySelector.SetSelectPage(storyMenuParam.IsFree ||
                                                   (param.StoryPassTimer.Value - DateTime.Now).TotalSeconds > 0
                     ? 0
-                    : 1);
+                    : ads > 0 ? 3 :
+                    param.Cost.currency == CurrencyType.Ticket ? 1 : 2);
             }
             else {
                 playerStorySelector.SetSelectPage(

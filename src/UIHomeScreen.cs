@@ -248,7 +248,7 @@ public class UIHomeScreen : MonoBehaviour
         {
             //---------------------------------------------------------------------------------------------------
             // active หน้าใหม่
-            ActiveObjPage(page, true);
+            ActiveObjPage(page, true, onComplete);
             //---------------------------------------------------------------------------------------------------
         }
         //---------------------------------------------------------------------------------------------------
@@ -403,10 +403,10 @@ public class UIHomeScreen : MonoBehaviour
         {
             if (currentPage > page)
             {
-                // onComplete is never called on this downward path.
+                // onComplete runs once the old page has faded out.
                 ActiveObjPage(page, true, () =>
                 {
-                    HidePage(currentPage);
+                    HidePage(currentPage, onComplete);
                 });
             }
             else if (currentPage < page)

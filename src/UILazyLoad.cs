@@ -282,8 +282,8 @@ public class UILazyLoad : MonoBehaviour
         
         if (CheckDirection())
         {
-            // Loading needs a condition that returns true. A null condition never starts a batch.
-            if (_loadCondition?.Invoke() == true)
+            // Loading needs a condition that returns true. A null condition counts as true here.
+            if (_loadCondition?.Invoke() ?? true)
             {
                 if (_ready && !_loading)
                     StartSlowLoadItem(_loadCount);
@@ -444,8 +444,18 @@ public class UILazyLoad : MonoBehaviour
     {
         RemoveOnScroll();
         // Stopping Unity stops this component's coroutines on disable. If a batch stops mid-way,
-        // scrolling stays locked until the next batch finishes.
+        // the loading flag and scroll lock are released here.
         StopSlowLoadItem();
+        if (_loading)
+        {
+            if (_scrollRect != null)
+            {
+                _scrollable = true;
+                _scrollRect.movementType = ScrollRect.MovementType.Elastic;
+            }
+
+            SetActiveLoading(false);
+        }
     }
 
     private void OnDestroy()

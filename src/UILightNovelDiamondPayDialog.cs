@@ -16,6 +16,8 @@ public class UILightNovelDiamondPayDialog : CloseUIEvent
 	[SerializeField]
 	private ButtonManager _confirmButton;
 
+	private string _titleTemplate;
+
 	public void Setup(string title, int diamondAmount, Action onConfirm)
 	{
 		if ((bool)_diamondAmountText)
@@ -34,7 +36,11 @@ public class UILightNovelDiamondPayDialog : CloseUIEvent
 		}
 		if ((bool)_titleText)
 		{
-			((Text)_titleText).text = ((Text)_titleText).text.Replace("{title}", title);
+			if (_titleTemplate == null)
+			{
+				_titleTemplate = ((Text)_titleText).text;
+			}
+			((Text)_titleText).text = _titleTemplate.Replace("{title}", title);
 		}
 	}
 }

@@ -31,9 +31,9 @@ public class UILinkSize : MonoBehaviour
 		}
 		else if (_rectTransform)
 		{
-			// Rect is a struct, so Set changes only a copy and the RectTransform size stays the
-			// same.
-			_rectTransform.rect.Set(_rectTransform.rect.x, _rectTransform.rect.y, _linkedUI.rect.width, _linkedUI.rect.height);
+			// Rect is a struct, so the size is applied through the RectTransform itself.
+			if (_linkWidth) _rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _linkedUI.rect.width);
+			if (_linkHeight) _rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _linkedUI.rect.height);
 		}
 		
 	}

@@ -187,6 +187,18 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
 
+        public enum Axis { Horizontal, Vertical }
+
+        // The size along the axis becomes the given one, the anchors staying where they are.
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            var ps = ParentSize(out _);
+            if (axis == Axis.Horizontal)
+                m_SizeDelta = new Vector2(size - ps.x * (m_AnchorMax.x - m_AnchorMin.x), m_SizeDelta.y);
+            else
+                m_SizeDelta = new Vector2(m_SizeDelta.x, size - ps.y * (m_AnchorMax.y - m_AnchorMin.y));
+        }
+
         // Size of the parent's rectangle; a root rectangle lies in a screen-sized space.
         private Vector2 ParentSize(out Vector2 parentMin)
         {

@@ -126,7 +126,8 @@ public class UILogo2 : MonoBehaviour
 	{
 		if (fakeLoadingCanvas == null)
 		{
-			// With no canvas, the callback is never called.
+			// With no canvas, the callback is called immediately.
+			callback?.Invoke();
 			yield break;
 		}
 		((Component)fakeLoadingCanvas).gameObject.SetActive(true);

@@ -103,6 +103,7 @@ public class UIMailContent : MonoBehaviour
     {
         SetupClaimRewardButton(mailType == MailData.MailType.Reward, isClaim);
         SetActiveNotice(!isRead);
+        this.isFavorite = isFavorite;
         SetupFavorite(isFavorite);
     }
 

@@ -178,8 +178,8 @@ public class UIMissionDetail : MonoBehaviour
 				_notice.SetActive(true);
 			}
 			IsCompleted = true;
-			// This enables the button even when the reward was already received.
-			SetButtonInteractable(enable: true);
+			// The button is enabled only while the reward has not been received.
+			SetButtonInteractable(!IsReceived);
 		}
 	}
 

@@ -582,7 +582,11 @@ public class UINovel : MonoBehaviour
 
         if (!sprite || !imageContainer)
         {
-            completeCallback?.Invoke();
+            // Without a sprite the fade-out above runs the callback when it ends.
+            if (sprite)
+            {
+                completeCallback?.Invoke();
+            }
             return;
         }
 

@@ -77,7 +77,9 @@ public class UINovelCharacter : MonoBehaviour {
                 // once.
                 characterSlotCurrent[slot] = null;
                 StartCoroutine(FadeImage(FadeType.Out, FadeImageTime, temp, () => {
-                    SafeDisable(temp);
+                    if (Array.IndexOf(characterSlotCurrent, temp) < 0) {
+                        SafeDisable(temp);
+                    }
                     // When a new character follows, its fade-in invokes the callback instead, so
                     // it fires only once.
                     if (!template) {
@@ -101,6 +103,11 @@ public class UINovelCharacter : MonoBehaviour {
             // A cached instance may still be parented to another slot, so it is moved into this
             // slot.
             character.transform.SetParent(characterSlotContainer[slot]);
+            for (var i = 0; i < characterSlotCurrent.Length; i++) {
+                if (i != slot && characterSlotCurrent[i] == character) {
+                    characterSlotCurrent[i] = null;
+                }
+            }
         }
 
         ReactivateCharacter(character);

@@ -158,7 +158,7 @@ public class UIProfile : MonoBehaviour
                 checkpointDatas = param.CheckpointParam.Checkpoint.Data,
                 onEmptyClick = param.CheckpointParam.onEmptyClick,
                 onAddClick = param.CheckpointParam.onAddClick,
-                enableEmptyClick = false,
+                enableEmptyClick = param.CheckpointParam.enableEmptyClick,
                 showAddSlot = true,
                 showEmptySlot = true,
                 onSeeAll = () =>
@@ -183,7 +183,7 @@ public class UIProfile : MonoBehaviour
                                     NetworkHelper.SendDeleteCheckpoint((uint) id, label);
                                 });
                         },
-                        enableEmptyClick = false,
+                        enableEmptyClick = param.CheckpointParam.enableEmptyClick,
                         showAddSlot = true,
                         showEmptySlot = true
                     }, null, ui =>

@@ -108,12 +108,12 @@ public class UIProfileContent : MonoBehaviour
         if (fadeTransition != null && (int)page < fadeTransition.Length)
         {
             // Going back (e.g. Edit to Profile) shows the lower page at once, then fades out the
-            // upper one. onComplete is not called on this path.
+            // upper one. onComplete is called once the fade-out finishes.
             if (currentPage > page)
             {
                 ActiveObjPage(page, true, () =>
                 {
-                    HidePage(currentPage);
+                    HidePage(currentPage, onComplete);
                 });
             }
             else if (currentPage < page)

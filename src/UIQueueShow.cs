@@ -48,9 +48,9 @@ public static class UIQueueShow
             uiObj.SetActive(false);
         }
 
-        // Shows directly only when nothing is current and showing is enabled. Otherwise the next
+        // Shows directly only when no current window is shown and showing is enabled. Otherwise the next
         // show is chained to a window's close.
-        if (!_current && _active)
+        if ((!_current || !_current.activeSelf) && _active)
         {
             ShowNextUI();
         }

@@ -146,8 +146,9 @@ public class UIReaderPassProgress : MonoBehaviour
             return;
 
         int maxLoop = 0;
+        int loopCap = _rewardParent.childCount + 10;
         // The cap guards against looping forever if destroying does not reduce childCount.
-        while (_rewardParent.childCount > 0 && maxLoop < _rewardParent.childCount + 10)
+        while (_rewardParent.childCount > 0 && maxLoop < loopCap)
         {
             var detectedObj = _rewardParent.GetChild(0);
             if (!detectedObj)

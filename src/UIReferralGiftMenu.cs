@@ -30,7 +30,7 @@ public class UIReferralGiftMenu : MonoBehaviour
             cooldownTimer = gameObject.AddComponent<CountdownTimerUI>();
         }
 
-        // OnActiveMenu hides the menu on every time update, whatever the value.
+        // OnActiveMenu shows the menu only while a time value is set.
         param.SubscribeOnReferralGiftTimer?.Invoke(OnActiveMenu);
         param.SubscribeOnReferralGiftTimer?.Invoke(OnUpdateTimerUI);
 
@@ -50,7 +50,7 @@ public class UIReferralGiftMenu : MonoBehaviour
         // The Unity null check also catches a destroyed object.
         if (gameObject != null)
         {
-            gameObject.SetActive(false);
+            gameObject.SetActive(time.HasValue);
         }
     }
 

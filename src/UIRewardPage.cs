@@ -487,10 +487,10 @@ public class UIRewardPage : MonoBehaviour
                     if (!isValidMission(cat))
                     {
                         // A category that is no longer valid is destroyed and the layout rebuilt
-                        // at once so the gap closes this frame; its dictionary entry is left in
-                        // place.
+                        // at once so the gap closes this frame; its dictionary entry is removed.
                         var parent = category.transform.parent as RectTransform;
                         DestroyImmediate(category.gameObject);
+                        _missionCategoryDict.Remove(cat.Name);
                         LayoutRebuilder.ForceRebuildLayoutImmediate(parent);
                         continue;
                     }

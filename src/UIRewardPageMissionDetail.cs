@@ -47,9 +47,13 @@ public class UIRewardPageMissionDetail : MonoBehaviour
         {
             if (param.isTimeProgress)
             {
-                // Adds a new timer component on every call, so calling Setup again leaves earlier
-                // timers running.
-                var timer = progressText.gameObject.AddComponent<CountdownTimerUI>();
+                // Reuses the row's timer component, so calling Setup again replaces the earlier
+                // countdown and its listeners.
+                var timer = progressText.gameObject.GetComponent<CountdownTimerUI>();
+                if (timer == null)
+                    timer = progressText.gameObject.AddComponent<CountdownTimerUI>();
+                timer.OnTimeout.RemoveAllListeners();
+                timer.OnTimeEmpty.RemoveAllListeners();
                 var targetDate = param.estimateCompleteTime;
                 timer.SetupTimer(CountdownTimerUI.TimerType.Short, targetDate, progressText, "", "เหลือเวลาอีก");
                 // The claim button stays hidden until the countdown ends.

@@ -52,13 +52,14 @@ public class UIRewardReceive : CloseUIEvent
         if (_doubleButton)
         {
             _doubleButton.gameObject.SetActive(config.canDouble);
+            _doubleButton.Interatable(true);
             // The double button is disabled as soon as it is clicked. The callback given to
             // onDouble re-enables it when it receives false and keeps it disabled when it receives
             // true.
             _doubleButton.AddAndReplaceListener(() =>
             {
-                config.onDouble?.Invoke(finish => _doubleButton.Interatable(!finish));
                 _doubleButton.Interatable(false);
+                config.onDouble?.Invoke(finish => _doubleButton.Interatable(!finish));
             });
         }
         if (_doubleButtonSelecter)

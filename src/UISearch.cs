@@ -152,8 +152,8 @@ public class UISearch : CloseUIEvent
                 }
 
                 // Recommendations fill the rows history leaves: with 15 history rows, 5 recommend
-                // rows show; with 20 or more, none. Throws if history is null.
-                SetSearchResultData(ResultType.Recommend, recommend, Mathf.Max(SHOW_MAX - history.Length, 0), null, false);
+                // rows show; with 20 or more, none. A null history counts as no rows.
+                SetSearchResultData(ResultType.Recommend, recommend, Mathf.Max(SHOW_MAX - (history?.Length ?? 0), 0), null, false);
             }, true);
         };
     }
@@ -165,6 +165,7 @@ public class UISearch : CloseUIEvent
     {
         if (story == null)
         {
+            onComplete?.Invoke();
             return;
         }
 

@@ -62,9 +62,10 @@ public class UIShortStoryDetail : MonoBehaviour
 
         if (favoriteToggle)
         {
+            favoriteToggle.onValueChanged.RemoveAllListeners();
             favoriteToggle.isOn = buttonParam.isFavorited;
-            // The listener is added, not replaced, so calling Setup again on the same view stacks
-            // handlers and one toggle change fires every earlier onSendFavorite.
+            // Earlier listeners are cleared first, so calling Setup again on the same view does not
+            // stack handlers or fire an earlier onSendFavorite.
             favoriteToggle.onValueChanged.AddListener((isOn) =>
             {
                 // The favourite state is sent as 1 for on and 0 for off.

@@ -59,6 +59,7 @@ public class UIStoryCategoryGroup : MonoBehaviour
         }
 
         dataQueue = new Queue<CategoryData>(categoryDatas);
+        currentRowCount = 0;
 
         currentRowTransform = CreateCategoryRow();
 

@@ -88,12 +88,6 @@ public class UITutorial : MonoBehaviour
                         break;
                     }
                 }
-
-                if (objectToInstantiate == null)
-                {
-                    // Unlike a plain path, a missing templated path throws instead of logging.
-                    throw new Exception($"Not found object path {data.path}");
-                }
             }
             else
             {
@@ -144,7 +138,7 @@ public class UITutorial : MonoBehaviour
                 switch (data.notchPosition)
                 {
                     case NotchPosition.Top:
-                        notchOffset.y = Screen.safeArea.yMax;
+                        notchOffset.y = Screen.height - Screen.safeArea.yMax;
                         break;
                     case NotchPosition.Bottom:
                         notchOffset.y = Screen.safeArea.yMin;

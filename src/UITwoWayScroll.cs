@@ -152,8 +152,8 @@ public class UITwoWayScroll : ScrollRect
         var dragedPosition = content.anchoredPosition;
         // Signed travel as a fraction of content width, positive when content moved left; e.g. 200
         // units left on 1000-wide content gives 0.2.
-        var deltaX = Vector2.Distance(dragStartPosition, dragedPosition) * (dragedPosition.x > dragStartPosition.x ? -1 : 1) / content.sizeDelta.x;
-        var deltaY = Vector2.Distance(dragStartPosition, dragedPosition) * (dragedPosition.y > dragStartPosition.y ? -1 : 1) / content.sizeDelta.y;
+        var deltaX = (dragStartPosition.x - dragedPosition.x) / content.sizeDelta.x;
+        var deltaY = (dragStartPosition.y - dragedPosition.y) / content.sizeDelta.y;
         onEndDragCallback?.Invoke(new Vector2(deltaX,deltaY));
     }
 

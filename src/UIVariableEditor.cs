@@ -185,8 +185,8 @@ public class UIVariableEditor : UICloseable
 
         var display = Instantiate(_storyVariableDisplayTemplate, _storyVariableDisplayParent);
         // Appended to the caller's onDelete, so the store removal runs first and the row is
-        // destroyed after it.
-        param.onDelete += () => { Destroy(display.gameObject); };
+        // dropped and destroyed after it.
+        param.onDelete += () => { _displayDict.Remove(param.variableName); Destroy(display.gameObject); };
         display.Setup(param, true);
 
         return display;

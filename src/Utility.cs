@@ -344,6 +344,7 @@ public static class Utility
         {
             if (result.status.Equals("ok"))
             {
+                AndroidBackButton.RemoveAction(queueCloseGameIndyIDLoginIndex);
                 onComplete?.Invoke(result);
             }
             else if (result.status.Equals("cancel"))
@@ -387,6 +388,7 @@ public static class Utility
         {
             if (result.status.Equals("ok"))
             {
+                AndroidBackButton.RemoveAction(queueCloseGameIndyIDLoginIndex);
                 onComplete?.Invoke(result);
             }
             else if (result.status.Equals("cancel"))
@@ -982,10 +984,9 @@ public static class Utility
                     }
                     else if (format.Contains("yy"))
                     {
-                        // The two-digit Gregorian year is replaced wherever it appears in the
-                        // output, so a day or minute equal to it is changed too, e.g. day 21 in
-                        // 2021 also becomes 64.
-                        return dateTime.ToString(format, culture).Replace((dateTime.Year % 100).ToString("00"), lastTwoDigits.ToString("00"));
+                        // The "yy" field in the format is swapped for the two Buddhist digits as a
+                        // literal, so other fields such as the day or minute stay as they are.
+                        return dateTime.ToString(format.Replace("yy", "'" + lastTwoDigits.ToString("00") + "'"), culture);
                     }
                     // Reached only when the format has no "yy"; it ignores the format and returns
                     // day/month/two-digit year, e.g. 5 March 2021 gives "5/3/64".

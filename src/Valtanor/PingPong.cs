@@ -45,7 +45,7 @@ namespace Valtanor
             if (_Enabled == v)
                 return;
             else if (v)
-                _Connector.ResetLastRecvTime();
+                _Connector?.ResetLastRecvTime();
 
             _Enabled = v;
         }

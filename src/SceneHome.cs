@@ -1527,12 +1527,12 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         receiver.OnMailDeleteData += OnRecvMailDelete;
 
         Wallet wallet = gameState.GetWallet();
-        wallet.SubscribeOnDiamondUpdate(OnUpdateDiamond);
-        wallet.SubscribeOnTicketUpdate(OnUpdateTicket);
-        wallet.SubscribeOnAdsTokenUpdate(OnUpdateAdsToken);
-        // Both story-currency subscriptions pass true as the second argument.
-        wallet.SubscribeOnDiamondStoryUpdate(UpdateDiamondStory, true);
-        wallet.SubscribeOnTicketStoryUpdate(UpdateTicketStory, true);
+        // The home shows every update until its cleanup unsubscribes these, so none is single-use.
+        wallet.SubscribeOnDiamondUpdate(OnUpdateDiamond, false);
+        wallet.SubscribeOnTicketUpdate(OnUpdateTicket, false);
+        wallet.SubscribeOnAdsTokenUpdate(OnUpdateAdsToken, false);
+        wallet.SubscribeOnDiamondStoryUpdate(UpdateDiamondStory, false);
+        wallet.SubscribeOnTicketStoryUpdate(UpdateTicketStory, false);
 
         gameState.SubscribeCurrencyLimit(GameType.CurrencyType.Ticket, OnUpdateMaxTicket);
         gameState.SubscribeTicketRegenTimeMax(OnUpdateTicketRegenTimeMax);

@@ -167,8 +167,8 @@ public class Wallet
     public void SetLockWallet(bool isLock) => _lock = isLock;
 
     /// <summary>
-    /// With singleUse the caller's action is wrapped, so the later unsubscribe removes the original
-    /// action, not the wrapper that was added; the wrapper stays attached and keeps firing.
+    /// With singleUse the caller's action is wrapped, and the wrapper removes itself after its
+    /// first call.
     /// </summary>
     public void SubscribeOnDiamondUpdate(Action<int> action, bool singleUse = true)
     {
@@ -178,11 +178,13 @@ public class Wallet
             return;
         }
 
-        onDiamondUpdate += (updated_v) =>
+        Action<int> wrapper = null;
+        wrapper = (updated_v) =>
         {
             action?.Invoke(updated_v);
-            UnsubscribeOnDiamondUpdate(action);
+            UnsubscribeOnDiamondUpdate(wrapper);
         };
+        onDiamondUpdate += wrapper;
     }
 
     public void UnsubscribeOnDiamondUpdate(Action<int> action)
@@ -198,11 +200,13 @@ public class Wallet
             return;
         }
 
-        onDiamondStoryUpdate += (story_id, update_v) =>
+        Action<ulong, int> wrapper = null;
+        wrapper = (story_id, update_v) =>
         {
             action?.Invoke(story_id, update_v);
-            UnsubscribeOnDiamondStoryUpdate(action);
+            UnsubscribeOnDiamondStoryUpdate(wrapper);
         };
+        onDiamondStoryUpdate += wrapper;
     }
 
     public void UnsubscribeOnDiamondStoryUpdate(Action<ulong, int> action)
@@ -218,11 +222,13 @@ public class Wallet
             return;
         }
 
-        onTicketUpdate += (update_v) =>
+        Action<int> wrapper = null;
+        wrapper = (update_v) =>
         {
             action?.Invoke(update_v);
-            UnsubscribeOnTicketUpdate(action);
+            UnsubscribeOnTicketUpdate(wrapper);
         };
+        onTicketUpdate += wrapper;
     }
 
     public void UnsubscribeOnTicketUpdate(Action<int> action)
@@ -238,11 +244,13 @@ public class Wallet
             return;
         }
 
-        onTicketStoryUpdate += (story_id, update_v) =>
+        Action<ulong, int> wrapper = null;
+        wrapper = (story_id, update_v) =>
         {
             action?.Invoke(story_id, update_v);
-            UnsubscribeOnTicketStoryUpdate(action);
+            UnsubscribeOnTicketStoryUpdate(wrapper);
         };
+        onTicketStoryUpdate += wrapper;
     }
 
     public void UnsubscribeOnTicketStoryUpdate(Action<ulong, int> action)
@@ -258,11 +266,13 @@ public class Wallet
             return;
         }
 
-        onAdsTokenUpdate += (update_v) =>
+        Action<int> wrapper = null;
+        wrapper = (update_v) =>
         {
             action?.Invoke(update_v);
-            UnsubscribeOnAdsTokenUpdate(action);
+            UnsubscribeOnAdsTokenUpdate(wrapper);
         };
+        onAdsTokenUpdate += wrapper;
     }
 
     public void UnsubscribeOnAdsTokenUpdate(Action<int> action)

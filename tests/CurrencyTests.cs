@@ -81,10 +81,13 @@ public class CurrencyTests : ShopAndRewardsTest
         var wallet = State.GetWallet();
         Assert.Equal((5, 7, 2u), (wallet.GetTicket(), wallet.GetDiamond(), State.GetCurrency(GameType.CurrencyType.AdsToken)));
 
-        var shown = -1;
+        var (shown, once) = (-1, 0);
         wallet.SubscribeOnDiamondUpdate(v => shown = v, false);
+        wallet.SubscribeOnDiamondUpdate(_ => once++);
         Recv(1031, w => { w.WriteUint32(3); w.WriteUint32(4); w.WriteUint32(10); });
         Assert.Equal((3, 4, 10, 17, 17), (wallet.GetFreeDiamond(), wallet.GetAdsDiamond(), wallet.GetNonFreeDiamond(), wallet.GetDiamond(), shown));
+        Recv(1031, w => { w.WriteUint32(3); w.WriteUint32(4); w.WriteUint32(11); });
+        Assert.Equal((18, 1), (shown, once));
 
         Recv(1013, w => w.WriteUint32(9));
         Recv(1014, w => w.WriteUint32(20));

@@ -14,11 +14,15 @@ public class ZendeskBackAndroid : MonoBehaviour
         Button closeButton = GetComponent<Button>();
         if(closeButton != null) {
             closeButton.onClick.AddListener(() => {
-                AndroidBackButton.RemoveAction(queueCloseZendeskIndex);
+                if (queueCloseZendeskIndex != -1)
+                {
+                    AndroidBackButton.RemoveAction(queueCloseZendeskIndex);
+                    queueCloseZendeskIndex = -1;
+                }
             });
         }
-        // A new action is queued on every enable and the index overwritten, so only the latest
-        // registration is removed by the click listener.
+        // A new action is queued on every enable; it is removed on disable or by the click
+        // listener.
         queueCloseZendeskIndex = AndroidBackButton.AddAction(new AndroidBackButton.BackAction()
         {
             Action = () =>
@@ -30,5 +34,14 @@ public class ZendeskBackAndroid : MonoBehaviour
             },
             RemoveFromQueue = true
         });
+    }
+
+    void OnDisable()
+    {
+        if (queueCloseZendeskIndex != -1)
+        {
+            AndroidBackButton.RemoveAction(queueCloseZendeskIndex);
+            queueCloseZendeskIndex = -1;
+        }
     }
 }

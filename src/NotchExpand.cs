@@ -23,13 +23,13 @@ public class NotchExpand : MonoBehaviour
 		switch (mode)
 		{
 			case Mode.Top:
-				// The safe area's yMin is the bottom inset in Unity screen coordinates, whose
-				// origin is bottom-left. Either inset can be 0.
-				trans.sizeDelta = new Vector2(trans.sizeDelta.x, safe.yMin * ratio);
+				// The safe area's origin is the bottom-left corner, so the top inset is what lies
+				// above yMax and yMin is the bottom inset. Either inset can be 0.
+				trans.sizeDelta = new Vector2(trans.sizeDelta.x, (Screen.height - safe.yMax) * ratio);
 				break;
 
 			case Mode.Bottom:
-				trans.sizeDelta = new Vector2(trans.sizeDelta.x, (Screen.height - safe.yMax) * ratio);
+				trans.sizeDelta = new Vector2(trans.sizeDelta.x, safe.yMin * ratio);
 				break;
 		}
 

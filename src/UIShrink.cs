@@ -24,10 +24,10 @@ public class UIShrink : MonoBehaviour
         var thisTransform = GetComponent<RectTransform>();
 
         var safeAreaRect = SafeArea.GetSafeArea();
-        // Treats the safe area's yMin as the top inset, so the top edge moves by yMin in canvas
-        // units.
-        float topOffset = (safeAreaRect.yMin * refRatio);
-        float bottomOffset = ((Screen.height - safeAreaRect.yMax) * refRatio);
+        // The safe area's origin is the bottom-left corner, so yMin is the bottom inset and the
+        // top inset is what lies above yMax.
+        float topOffset = ((Screen.height - safeAreaRect.yMax) * refRatio);
+        float bottomOffset = (safeAreaRect.yMin * refRatio);
 
         // Keeps the authored offsets so insets are always applied to them rather than added again.
         if (!initOffset)

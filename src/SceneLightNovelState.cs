@@ -175,6 +175,8 @@ public class SceneLightNovelState : ISceneState
 
     void ISceneState.OnCleanup(Action callback)
     {
+        StoryResourcePreloader.OnLoading -= Loading;
+        StoryResourcePreloader.OnLoaded -= Loaded;
         callback?.Invoke();
     }
 }

@@ -446,7 +446,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
                 }
                 // A sprite frame leaves newFrame empty, so a default object frame is also loaded
                 // and both are handed to ChatFrameParam.
-                if (!(bool)newFrame)
+                if (!newFrame)
                 {
                     if (command.Avatar.Equals("me"))
                     {
@@ -933,7 +933,7 @@ public class SceneChat2 : MonoBehaviour, ISceneStateReceiver<SceneChatState>
         // The screen prefab is picked by the theme's ScreenType, falling back to the default
         // screen when no such resource exists.
         GameObject uiChatObject = Resources.Load<GameObject>("NewUI/ChatScreen-" + data.ScreenType);
-        if (!(bool)uiChatObject)
+        if (!uiChatObject)
         {
             uiChatObject = Resources.Load<GameObject>("NewUI/ChatScreen-default");
         }

@@ -120,7 +120,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 				ExecuteOperation();
 			}
 		};
-		if ((bool)_UIWaiting)
+		if (_UIWaiting)
 		{
 			_UIWaiting.HideUnstableNetworkMessage();
 		}
@@ -128,7 +128,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 
 	private void ExecuteTask()
 	{
-		if ((bool)_UIWaiting)
+		if (_UIWaiting)
 		{
 			_UIWaiting.UpdateProgression(taskPointer, state.LoadingTasks.Length, 0f);
 			_UIWaiting.HideUnstableNetworkMessage();
@@ -143,7 +143,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 				ExecuteTask();
 			}, delegate(float subProgress)
 			{
-				if ((bool)_UIWaiting)
+				if (_UIWaiting)
 				{
 					_UIWaiting.UpdateProgression(taskPointer, state.LoadingTasks.Length, subProgress);
 				}
@@ -152,7 +152,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 			});
 			return;
 		}
-		if ((bool)_UIWaiting)
+		if (_UIWaiting)
 		{
 			_UIWaiting.UpdateProgression(taskPointer, state.LoadingTasks.Length, 0f);
 			_UIWaiting.UpdateLoadingStateMessage("Load completed");
@@ -202,7 +202,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 		float num = Time.time - lastCheckTime;
 		elapseTime += num;
 		lastCheckTime = Time.time;
-		if (elapseTime >= 10f && (bool)_UIWaiting)
+		if (elapseTime >= 10f && _UIWaiting)
 		{
 			_UIWaiting.ShowUnstableNetworkMessage();
 		}

@@ -20,11 +20,11 @@ public class UILightNovelDiamondPayDialog : CloseUIEvent
 
 	public void Setup(string title, int diamondAmount, Action onConfirm)
 	{
-		if ((bool)_diamondAmountText)
+		if (_diamondAmountText)
 		{
-			((Text)_diamondAmountText).text = diamondAmount.ToString();
+			_diamondAmountText.text = diamondAmount.ToString();
 		}
-		if ((bool)_confirmButton)
+		if (_confirmButton)
 		{
 			// Replacing rather than adding keeps a repeated Setup from firing onConfirm more than
 			// once per click.
@@ -34,13 +34,13 @@ public class UILightNovelDiamondPayDialog : CloseUIEvent
 				DoClose();
 			});
 		}
-		if ((bool)_titleText)
+		if (_titleText)
 		{
 			if (_titleTemplate == null)
 			{
-				_titleTemplate = ((Text)_titleText).text;
+				_titleTemplate = _titleText.text;
 			}
-			((Text)_titleText).text = _titleTemplate.Replace("{title}", title);
+			_titleText.text = _titleTemplate.Replace("{title}", title);
 		}
 	}
 }

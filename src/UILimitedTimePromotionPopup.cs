@@ -81,11 +81,11 @@ public class UILimitedTimePromotionPopup : CloseUIEvent
 		// shown instead.
 		if (timeSpan.Days > 0)
 		{
-			((Text)_timeLeftText).text = string.Format("{0} วัน {1} ชั่วโมง {2} นาที", timeSpan.Days.ToString(), timeSpan.Hours.ToString(), timeSpan.Minutes.ToString());
+			_timeLeftText.text = string.Format("{0} วัน {1} ชั่วโมง {2} นาที", timeSpan.Days.ToString(), timeSpan.Hours.ToString(), timeSpan.Minutes.ToString());
 		}
 		else
 		{
-			((Text)_timeLeftText).text = string.Format("{0} ชั่วโมง {1} นาที {2} วินาที", timeSpan.Hours.ToString(), timeSpan.Minutes.ToString(), timeSpan.Seconds.ToString());
+			_timeLeftText.text = string.Format("{0} ชั่วโมง {1} นาที {2} วินาที", timeSpan.Hours.ToString(), timeSpan.Minutes.ToString(), timeSpan.Seconds.ToString());
 		}
 	}
 }

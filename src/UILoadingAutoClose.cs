@@ -69,7 +69,7 @@ public class UILoadingAutoClose : CloseUIEvent
 			callbackList.CopyTo(callback);
 			callbackList.Clear();
 			counter = 0;
-			if ((bool)loading)
+			if (loading)
 			{
 				loading.GetComponent<UILoadingAutoClose>().Callback = delegate
 				{

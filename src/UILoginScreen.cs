@@ -105,7 +105,7 @@ public class UILoginScreen : MonoBehaviour
 		case Pages.LoginSelection:
 			AndroidBackButton.RemoveAction(queueBackToLoginSelectionIndex);
 			AndroidBackButton.RemoveAction(queueBackToOtherWayLoginIndex);
-			((Component)back).gameObject.SetActive(false);
+			back.gameObject.SetActive(false);
 			break;
 		case Pages.OtherWayLogin:
 			AndroidBackButton.RemoveAction(queueBackToLoginSelectionIndex);
@@ -113,7 +113,7 @@ public class UILoginScreen : MonoBehaviour
 			// Returned index is kept so the back action can be removed when leaving this page or
 			// on destroy.
 			queueBackToLoginSelectionIndex = param.OnBackToLoginSelection();
-			((Component)back).gameObject.SetActive(true);
+			back.gameObject.SetActive(true);
 			back.AddAndReplaceListener(delegate
 			{
 				SetPage(Pages.LoginSelection);
@@ -123,7 +123,7 @@ public class UILoginScreen : MonoBehaviour
 			// The login-selection action stays queued here, so back first returns to
 			// OtherWayLogin, then to LoginSelection.
 			queueBackToOtherWayLoginIndex = param.OnBackToOtherWayLogin();
-			((Component)back).gameObject.SetActive(true);
+			back.gameObject.SetActive(true);
 			back.AddAndReplaceListener(delegate
 			{
 				SetPage(Pages.OtherWayLogin);
@@ -132,7 +132,7 @@ public class UILoginScreen : MonoBehaviour
 		case Pages.CreateGuestID:
 			AndroidBackButton.RemoveAction(queueBackToLoginSelectionIndex);
 			AndroidBackButton.RemoveAction(queueBackToOtherWayLoginIndex);
-			((Component)back).gameObject.SetActive(false);
+			back.gameObject.SetActive(false);
 			break;
 		}
 	}

@@ -50,18 +50,18 @@ public class UILoginSelection : MonoBehaviour
 	{
 		if (facebookButton != null)
 		{
-			((Component)facebookButton).gameObject.SetActive(param.EnableFacebook);
+			facebookButton.gameObject.SetActive(param.EnableFacebook);
 			// AddListener appends, so calling Setup again stacks handlers on each button.
 			facebookButton.AddListener(param.OnFacebookLogin);
 		}
 		if (appleButton != null)
 		{
-			((Component)appleButton).gameObject.SetActive(param.SupportApple);
+			appleButton.gameObject.SetActive(param.SupportApple);
 			appleButton.AddListener(param.OnAppleLogin);
 		}
 		if (lineButton != null)
 		{
-			((Component)lineButton).gameObject.SetActive(param.SupportLine);
+			lineButton.gameObject.SetActive(param.SupportLine);
 			lineButton.AddListener(param.OnLineLogin);
 		}
 		if (gameIndyIDButton != null)
@@ -71,7 +71,7 @@ public class UILoginSelection : MonoBehaviour
 		}
 		if (googleButton != null)
 		{
-			((Component)googleButton).gameObject.SetActive(Pritaza.FirebaseAuth.IsSupport());
+			googleButton.gameObject.SetActive(Pritaza.FirebaseAuth.IsSupport());
 			googleButton.AddListener(param.OnGoogleLogin);
 		}
 		if (otherWayButton != null)

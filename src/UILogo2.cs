@@ -32,9 +32,9 @@ public class UILogo2 : MonoBehaviour
 		Image[] array = logo;
 		foreach (Image image in array)
 		{
-			if ((bool)image)
+			if (image)
 			{
-				((Component)image).gameObject.SetActive(false);
+				image.gameObject.SetActive(false);
 			}
 		}
 		// Until the sequence runs, load completion calls back immediately with no fade.
@@ -97,16 +97,16 @@ public class UILogo2 : MonoBehaviour
 			{
 				count = 0.5f;
 			}
-			((Graphic)logo[index]).color = new Color(((Graphic)logo[index]).color.r, ((Graphic)logo[index]).color.g, ((Graphic)logo[index]).color.b, 1f - count / 0.5f);
+			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, 1f - count / 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
-		((Component)logo[index]).gameObject.SetActive(false);
+		logo[index].gameObject.SetActive(false);
 		onComplete?.Invoke();
 	}
 
 	private IEnumerator ShowLogo(int index)
 	{
-		((Component)logo[index]).gameObject.SetActive(true);
+		logo[index].gameObject.SetActive(true);
 		float count = 0f;
 		while (count < 0.5f)
 		{
@@ -115,7 +115,7 @@ public class UILogo2 : MonoBehaviour
 			{
 				count = 0.5f;
 			}
-			((Graphic)logo[index]).color = new Color(((Graphic)logo[index]).color.r, ((Graphic)logo[index]).color.g, ((Graphic)logo[index]).color.b, count / 0.5f);
+			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, count / 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
 		// Each logo holds for Delay after fading in.
@@ -130,7 +130,7 @@ public class UILogo2 : MonoBehaviour
 			callback?.Invoke();
 			yield break;
 		}
-		((Component)fakeLoadingCanvas).gameObject.SetActive(true);
+		fakeLoadingCanvas.gameObject.SetActive(true);
 		float count = 0f;
 		while (count < 0.5f)
 		{

@@ -72,13 +72,13 @@ public class UIMessage : MonoBehaviour
 	{
 		if (message != null)
 		{
-			((Text)message).text = param.Message;
-			((Graphic)message).color = (param.NewMessage ? newMSGTextColor : oldMSGTextColor);
+			message.text = param.Message;
+			message.color = (param.NewMessage ? newMSGTextColor : oldMSGTextColor);
 		}
 		if (date != null)
 		{
-			((Text)date).text = param.Date;
-			((Graphic)date).color = (param.NewMessage ? newMSGDateColor : oldMSGDateColor);
+			date.text = param.Date;
+			date.color = (param.NewMessage ? newMSGDateColor : oldMSGDateColor);
 		}
 		if (typeImgs != null)
 		{
@@ -86,12 +86,12 @@ public class UIMessage : MonoBehaviour
 			// Assumes every entry is assigned; a null image here would throw.
 			foreach (Image image in array)
 			{
-				((Graphic)image).color = (param.NewMessage ? newMSGTypeColor : oldMSGTypeColor);
+				image.color = (param.NewMessage ? newMSGTypeColor : oldMSGTypeColor);
 			}
 		}
 		if (background != null)
 		{
-			((Graphic)background).color = (param.NewMessage ? newMSGBGColor : oldMSGBGColor);
+			background.color = (param.NewMessage ? newMSGBGColor : oldMSGBGColor);
 		}
 		// Runs even when no selector is assigned; SetTypePage then does nothing.
 		SetTypePage((Type)param.Type);

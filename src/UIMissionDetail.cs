@@ -87,17 +87,17 @@ public class UIMissionDetail : MonoBehaviour
 		IsReceived = param.isReceived;
 		_onReceiveReward = param.onReceiveReward;
 		_maxProgress = param.targetProgress;
-		if ((bool)_descriptionText)
+		if (_descriptionText)
 		{
-			((Text)_descriptionText).text = param.description;
+			_descriptionText.text = param.description;
 		}
-		if ((bool)_rewardIcons)
+		if (_rewardIcons)
 		{
 			_rewardIcons.SetSelectPage(param.rewardId);
 		}
-		if ((bool)_diamondAmountText)
+		if (_diamondAmountText)
 		{
-			if ((bool)_diamondAmountObj)
+			if (_diamondAmountObj)
 			{
 				// rewardId 0 shows diamonds, 1 tickets, 2 both; it also selects the icon page.
 				_diamondAmountObj.SetActive(param.rewardId == 0 || param.rewardId == 2);
@@ -105,9 +105,9 @@ public class UIMissionDetail : MonoBehaviour
 			// rewardAmount must hold at least one entry, and two when rewardId is 2.
 			_diamondAmountText.text = $"x {param.rewardAmount[0]}";
 		}
-		if ((bool)_ticketAmountText)
+		if (_ticketAmountText)
 		{
-			if ((bool)_ticketAmountObj)
+			if (_ticketAmountObj)
 			{
 				_ticketAmountObj.SetActive(param.rewardId == 1 || param.rewardId == 2);
 			}
@@ -115,11 +115,11 @@ public class UIMissionDetail : MonoBehaviour
 			// tickets.
 			_ticketAmountText.text = $"x {param.rewardAmount[(param.rewardId == 2) ? 1 : 0]}";
 		}
-		if ((bool)_notice)
+		if (_notice)
 		{
 			_notice.SetActive(false);
 		}
-		if ((bool)_button)
+		if (_button)
 		{
 			_button.AddAndReplaceListener(delegate
 			{
@@ -150,7 +150,7 @@ public class UIMissionDetail : MonoBehaviour
 
 	public void SetButtonInteractable(bool enable)
 	{
-		if ((bool)_button)
+		if (_button)
 		{
 			_button.Interatable(enable);
 		}
@@ -166,14 +166,14 @@ public class UIMissionDetail : MonoBehaviour
 		current = Math.Clamp(current, 0, _maxProgress);
 		float value = (float)current / (float)_maxProgress;
 		_progressionBar.value = value;
-		if ((bool)_progressionText)
+		if (_progressionText)
 		{
 			_progressionText.text = $"{current}/{_maxProgress}";
 		}
 		// Completion only ever turns on here; lower progress later never clears it.
 		if (current >= _maxProgress)
 		{
-			if ((bool)_notice && !IsReceived)
+			if (_notice && !IsReceived)
 			{
 				_notice.SetActive(true);
 			}
@@ -188,7 +188,7 @@ public class UIMissionDetail : MonoBehaviour
 		IsReceived = true;
 		SetActiveBlocker(active: true);
 		SetButtonInteractable(enable: false);
-		if ((bool)_notice)
+		if (_notice)
 		{
 			_notice.SetActive(false);
 		}
@@ -204,7 +204,7 @@ public class UIMissionDetail : MonoBehaviour
 		GameObject[] blockers = _blockers;
 		foreach (GameObject gameObject in blockers)
 		{
-			if ((bool)gameObject)
+			if (gameObject)
 			{
 				gameObject.SetActive(active);
 			}

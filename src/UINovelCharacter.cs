@@ -50,7 +50,7 @@ public class UINovelCharacter : MonoBehaviour {
         }
 
         // Unity's bool conversion treats a destroyed object as false, not only a null one.
-        return (bool)characterSlotCurrent[slot];
+        return characterSlotCurrent[slot];
     }
 
     public void SetCharacter(int slot, string name, GameObject template, Sprite actionSprite, string act, bool haveAnimation, Action completeCallback, string transition = null) {

@@ -73,8 +73,7 @@ public class UILoadingAutoClose : CloseUIEvent
 			{
 				loading.GetComponent<UILoadingAutoClose>().Callback = delegate
 				{
-					Action[] array = callback;
-					foreach (Action action in array)
+					foreach (Action action in callback)
 					{
 						action?.Invoke();
 					}

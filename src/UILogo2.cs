@@ -29,8 +29,7 @@ public class UILogo2 : MonoBehaviour
 		{
 			return;
 		}
-		Image[] array = logo;
-		foreach (Image image in array)
+		foreach (Image image in logo)
 		{
 			if (image)
 			{

@@ -82,9 +82,8 @@ public class UIMessage : MonoBehaviour
 		}
 		if (typeImgs != null)
 		{
-			Image[] array = typeImgs;
 			// Assumes every entry is assigned; a null image here would throw.
-			foreach (Image image in array)
+			foreach (Image image in typeImgs)
 			{
 				image.color = (param.NewMessage ? newMSGTypeColor : oldMSGTypeColor);
 			}

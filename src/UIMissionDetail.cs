@@ -201,12 +201,11 @@ public class UIMissionDetail : MonoBehaviour
 		{
 			return;
 		}
-		GameObject[] blockers = _blockers;
-		foreach (GameObject gameObject in blockers)
+		foreach (GameObject blocker in _blockers)
 		{
-			if (gameObject)
+			if (blocker)
 			{
-				gameObject.SetActive(active);
+				blocker.SetActive(active);
 			}
 		}
 	}

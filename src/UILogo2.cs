@@ -89,14 +89,14 @@ public class UILogo2 : MonoBehaviour
 	{
 		float count = 0f;
 		// Alpha goes 1 to 0 over FadeTime; count is clamped so the final alpha is exactly 0.
-		while (count < 0.5f)
+		while (count < FadeTime)
 		{
 			count += Time.deltaTime;
-			if (count > 0.5f)
+			if (count > FadeTime)
 			{
-				count = 0.5f;
+				count = FadeTime;
 			}
-			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, 1f - count / 0.5f);
+			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, 1f - count / FadeTime);
 			yield return new WaitForEndOfFrame();
 		}
 		logo[index].gameObject.SetActive(false);
@@ -107,18 +107,18 @@ public class UILogo2 : MonoBehaviour
 	{
 		logo[index].gameObject.SetActive(true);
 		float count = 0f;
-		while (count < 0.5f)
+		while (count < FadeTime)
 		{
 			count += Time.deltaTime;
-			if (count > 0.5f)
+			if (count > FadeTime)
 			{
-				count = 0.5f;
+				count = FadeTime;
 			}
-			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, count / 0.5f);
+			logo[index].color = new Color(logo[index].color.r, logo[index].color.g, logo[index].color.b, count / FadeTime);
 			yield return new WaitForEndOfFrame();
 		}
 		// Each logo holds for Delay after fading in.
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSeconds(Delay);
 	}
 
 	public IEnumerator FadeInLoading(Action callback)
@@ -131,14 +131,14 @@ public class UILogo2 : MonoBehaviour
 		}
 		fakeLoadingCanvas.gameObject.SetActive(true);
 		float count = 0f;
-		while (count < 0.5f)
+		while (count < FadeTime)
 		{
 			count += Time.deltaTime;
-			if (count > 0.5f)
+			if (count > FadeTime)
 			{
-				count = 0.5f;
+				count = FadeTime;
 			}
-			fakeLoadingCanvas.alpha = count / 0.5f;
+			fakeLoadingCanvas.alpha = count / FadeTime;
 			yield return new WaitForEndOfFrame();
 		}
 		callback?.Invoke();

@@ -49,11 +49,11 @@ public class ReferralCodeHelper
 	{
 		// The code is wrapped in JSON, Base64 encoded, then URL-escaped so it fits in one path
 		// segment of the link.
-		string text = UnityWebRequest.EscapeURL(Helper.Base64Encode(JsonUtility.ToJson(new ReferralPostData
+		string encodedCode = UnityWebRequest.EscapeURL(Helper.Base64Encode(JsonUtility.ToJson(new ReferralPostData
 		{
 			referral_code = referralCode
 		})));
-		string text2 = "https://api-link.example/l.php/" + param.GameindyId + "/invite/" + text;
-		_ = param.Message + "\n" + text2;
+		string inviteLink = "https://api-link.example/l.php/" + param.GameindyId + "/invite/" + encodedCode;
+		_ = param.Message + "\n" + inviteLink;
 	}
 }

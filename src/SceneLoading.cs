@@ -199,8 +199,7 @@ public class SceneLoading : MonoBehaviour, ISceneStateReceiver<SceneLoadingState
 		}
 		// Adds the time since the last check. After 10 s without progress the warning is shown
 		// again each frame.
-		float num = Time.time - lastCheckTime;
-		elapseTime += num;
+		elapseTime += Time.time - lastCheckTime;
 		lastCheckTime = Time.time;
 		if (elapseTime >= 10f && _UIWaiting)
 		{

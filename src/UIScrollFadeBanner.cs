@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Pritaza.YamlDotNet.Core;
+using YamlDotNet.Core;
 
 /// <summary>
 /// Fades a banner by scrollbar value and shows the header background once the banner is nearly

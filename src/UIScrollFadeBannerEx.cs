@@ -1,4 +1,4 @@
-using Pritaza.YamlDotNet.Core;
+using YamlDotNet.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -72,11 +72,6 @@ namespace Wizard
     internal static class VendorNamespaceAnchor { }
 }
 
-namespace Pritaza.YamlDotNet.Core
-{
-    internal static class VendorNamespaceAnchor { }
-}
-
 namespace DG.Tweening
 {
     internal static class VendorNamespaceAnchor { }

@@ -318,11 +318,11 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         {
             OnScroll = (val) =>
             {
-                // The safe-area gap at the bottom shortens the fade distance. Example: height
-                // 2400, safeArea.yMax 2340 gives safeBottom 60 and maxOffset 360, so a scroll
+                // The safe-area gap at the top shortens the fade distance. Example: height
+                // 2400, safeArea.yMax 2340 gives safeTop 60 and maxOffset 360, so a scroll
                 // value of 180 gives alpha 0.5 and anything past 360 clamps to 1.
-                float safeBottom = Screen.height - Screen.safeArea.yMax;
-                float maxOffset = 420f - safeBottom;
+                float safeTop = Screen.height - Screen.safeArea.yMax;
+                float maxOffset = 420f - safeTop;
                 float alpha = Math.Clamp(val, 0, maxOffset) / maxOffset;
 
                 if (homeHeader != null)
@@ -333,8 +333,8 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                     homeHeader.SetCurrencyInteractable(alpha > 0.7f);
 
                     // The category strip appears past 463 minus the safe gap, for example 403 when
-                    // safeBottom is 60.
-                    float hideYposition = 463 - safeBottom;
+                    // safeTop is 60.
+                    float hideYposition = 463 - safeTop;
                     homeHeader.SetActiveStoryCategoryList(val > hideYposition);
                 }
 
@@ -3850,9 +3850,9 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
         yield return new WaitWhile(() => gameState.GetMissionContainer(null) == null);
         float screenHeight = Screen.height;
         Rect safeArea = Screen.safeArea;
-        var safeScreenHeightBottom = screenHeight - safeArea.yMax;
-        // Same fade rule as the home list, over 360 minus the safe bottom gap.
-        var maxScrollValue = 360 - safeScreenHeightBottom;
+        var safeScreenHeightTop = screenHeight - safeArea.yMax;
+        // Same fade rule as the home list, over 360 minus the safe top gap.
+        var maxScrollValue = 360 - safeScreenHeightTop;
 
         rewardPage.Setup(new UIRewardPage.SetupParam()
         {

@@ -74,15 +74,22 @@ public static class SceneLoader
             }
             else
             {
-                // The Cleanup state blocks new requests from starting another cleanup; they only
-                // queue until this one calls back.
-                state = State.Cleanup;
-                currentScene.OnCleanup(() =>
-                {
-                    LoadScene();
-                });
+                CleanupThenLoadNext();
             }
         }
+    }
+
+    /// <summary>
+    /// The Cleanup state blocks new requests from starting another cleanup; they only queue until
+    /// this one calls back.
+    /// </summary>
+    private static void CleanupThenLoadNext()
+    {
+        state = State.Cleanup;
+        currentScene.OnCleanup(() =>
+        {
+            LoadScene();
+        });
     }
 
     private static void LoadScene()
@@ -108,11 +115,7 @@ public static class SceneLoader
             }
             else
             {
-                state = State.Cleanup;
-                currentScene.OnCleanup(() =>
-                {
-                    LoadScene();
-                });
+                CleanupThenLoadNext();
             }
         });
         SceneManager.LoadSceneAsync(sceneName);

@@ -426,6 +426,12 @@ public class UILazyLoad : MonoBehaviour
         // Runs even when the batch stopped early because ItemCount was reached.
         _onLoadComplete?.Invoke();
 
+        EndLoading();
+    }
+
+    // Lifts the scroll lock and the loading flag that a batch sets.
+    private void EndLoading()
+    {
         if (_scrollRect != null)
         {
             _scrollable = true;
@@ -448,13 +454,7 @@ public class UILazyLoad : MonoBehaviour
         StopSlowLoadItem();
         if (_loading)
         {
-            if (_scrollRect != null)
-            {
-                _scrollable = true;
-                _scrollRect.movementType = ScrollRect.MovementType.Elastic;
-            }
-
-            SetActiveLoading(false);
+            EndLoading();
         }
     }
 

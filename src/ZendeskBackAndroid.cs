@@ -13,13 +13,7 @@ public class ZendeskBackAndroid : MonoBehaviour
     {
         Button closeButton = GetComponent<Button>();
         if(closeButton != null) {
-            closeButton.onClick.AddListener(() => {
-                if (queueCloseZendeskIndex != -1)
-                {
-                    AndroidBackButton.RemoveAction(queueCloseZendeskIndex);
-                    queueCloseZendeskIndex = -1;
-                }
-            });
+            closeButton.onClick.AddListener(RemoveBackAction);
         }
         // A new action is queued on every enable; it is removed on disable or by the click
         // listener.
@@ -37,6 +31,11 @@ public class ZendeskBackAndroid : MonoBehaviour
     }
 
     void OnDisable()
+    {
+        RemoveBackAction();
+    }
+
+    private void RemoveBackAction()
     {
         if (queueCloseZendeskIndex != -1)
         {

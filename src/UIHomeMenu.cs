@@ -343,12 +343,10 @@ public class UIHomeMenu : MonoBehaviour {
             playerStorySelector.SetSelectPage(obj.Timer.HasValue
                 ? storyMenuParam.IsFree || (obj.Timer.Value - DateTime.Now).TotalSeconds > 0
                     ? 0
-                    : storyMenuParam.AdsRemain > 0 ? 3 :
-                    storyMenuParam.Cost.currency == CurrencyType.Ticket ? 1 : 2
+                    : PaidPage(storyMenuParam.AdsRemain)
                 : storyMenuParam.IsFree
                     ? 0
-                    : storyMenuParam.AdsRemain > 0 ? 3 :
-                    storyMenuParam.Cost.currency == CurrencyType.Ticket ? 1 : 2);
+                    : PaidPage(storyMenuParam.AdsRemain));
         }
 
         UpdatePlayStoryButtonAction();
@@ -366,16 +364,22 @@ public class UIHomeMenu : MonoBehaviour {
                 playerStorySelector.SetSelectPage(storyMenuParam.IsFree ||
                                                   (param.StoryPassTimer.Value - DateTime.Now).TotalSeconds > 0
                     ? 0
-                    : ads > 0 ? 3 :
-                    param.Cost.currency == CurrencyType.Ticket ? 1 : 2);
+                    : PaidPage(ads));
             }
             else {
                 playerStorySelector.SetSelectPage(
                     storyMenuParam.IsFree ? 0 :
-                    ads > 0 ? 3 :
-                    param.Cost.currency == CurrencyType.Ticket ? 1 : 2);
+                    PaidPage(ads));
             }
         }
+    }
+
+    /// <summary>
+    /// The page for a story that must be paid for: ads while any remain, else the ticket page, else
+    /// the page for any other currency.
+    /// </summary>
+    private int PaidPage(int ads) {
+        return ads > 0 ? 3 : storyMenuParam.Cost.currency == CurrencyType.Ticket ? 1 : 2;
     }
 
     /// <summary>

@@ -97,7 +97,7 @@ public class SceneHomeState : ISceneState
       }
     }
     
-    var favorite = new CategoryContent.FavoriteCategoryData(novelData.favorite != null ? novelData.favorite.category_id : default, novelData.favorite != null ? novelData.favorite.name : "", datas.ToArray());
+    var favorite = new CategoryContent.FavoriteCategoryData(novelData.favorite?.category_id, novelData.favorite?.name ?? "", datas.ToArray());
     
     var endedStoryData = new List<CategoryContent.StoryData>();
     if (novelData.story_ended != null)
@@ -123,8 +123,8 @@ public class SceneHomeState : ISceneState
     }
 
     var endedStory = new CategoryContent.FavoriteCategoryData(
-      novelData.story_ended != null ? novelData.story_ended.category_id : default,
-      novelData.story_ended != null ? novelData.story_ended.name : "",
+      novelData.story_ended?.category_id,
+      novelData.story_ended?.name ?? "",
       endedStoryData.ToArray()
     );
     

@@ -1219,10 +1219,10 @@ public class ApiTranslator {
 
 	public static PacketWriter CreateRequestStoryEpisodes(uint story_id)
 	{
-		var writer = new PacketWriter(1);
+		var writer = new PacketWriter(4);
 		// 1118: request_story_episodes
 		writer.WriteUint16(1118);
-		writer.WriteUint8(story_id);
+		writer.WriteUint32(story_id);
 		return writer;
 	}
 

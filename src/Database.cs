@@ -546,7 +546,13 @@ public class Database
                             if (productDict.TryGetValue("id", out var id) && productDict.TryGetValue("product_id", out var productId) &&
                                 productDict.TryGetValue("desc", out var desc) && productDict.TryGetValue("image", out var image) && productDict.ContainsKey("rewards"))
                             {
-                                // quantity and saving are passed as 0 here for every product.
+                                // A product's rewards give its quantity and saving; a reward without them leaves 0.
+                                foreach (var reward in productDict["rewards"] as List<object>)
+                                {
+                                    var rewardDict = reward as Dictionary<object, object>;
+                                    if (rewardDict.TryGetValue("quantity", out var rewardQuantity)) int.TryParse(rewardQuantity.ToString(), out quantity);
+                                    if (rewardDict.TryGetValue("saving", out var rewardSaving)) float.TryParse(rewardSaving.ToString(), out saving);
+                                }
                                 dataList.Add(new ShopData(id.ToString(), productId.ToString(), image.ToString(), desc.ToString(), quantity, saving));
                             }
                         }

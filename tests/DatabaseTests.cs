@@ -58,6 +58,7 @@ public class DatabaseTests : EngineTest
         Assert.Equal(new[] { Database.Language.th, Database.Language.en }, server.Languages);
         Assert.Equal("เพชร", db.GetCurrencyName(GameType.CurrencyType.Diamond));
         Assert.Equal(100, db.GetStoryPass(1).PriceAmount);
+        Assert.Equal(10, db.GetShopData()[Database.ShopCategory.Ticket][0].Quantity);
         Assert.True(db.GetStoryThumbnail(3).isLightNovel);
         Assert.Equal("FF8FB1", db.GetCategoryData("romance").background_color);
         Assert.Equal("Read", Database.GetLocalizeMessage(Database.Language.en, "play_new"));

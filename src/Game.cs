@@ -2723,7 +2723,7 @@ public class Game : MonoBehaviour, IDisposable
 
     private void SaveContinueStoryExpireDate()
     {
-        PlayerPrefs.SetString(Const.CONTINUE_NOTICE_EXPIRE_KEY, string.Format("{0:yyyy-MM-dd}", new DateTime()));
+        PlayerPrefs.SetString(Const.CONTINUE_NOTICE_EXPIRE_KEY, string.Format("{0:yyyy-MM-dd}", DateTime.Now));
     }
 
     public static Pritaza.WebView.Option GetWebviewOption()

@@ -172,8 +172,9 @@ public class UIChatMessage : MonoBehaviour
         messageContainer.gameObject.SetActive(true);
         GameObject clone = Instantiate(frameParam.FrameObj, messageContainer);
         TextBalloon balloon = clone.GetComponent<TextBalloon>();
-        // A sprite is applied only to sprite frames; object frames keep their own look.
-        if (!frameParam.IsObject && frameParam.FrameSprite)
+        // A sprite is applied only to sprite frames; object frames keep their own look. A frame
+        // without a balloon gets one below, which has no frame image to take the sprite.
+        if (!frameParam.IsObject && frameParam.FrameSprite && balloon)
             balloon.SetFrameSprite(frameParam.FrameSprite);
         var textTransform = FindChildRecursively(clone.transform, "Text");
         // The frame must hold a child named "Text" at any depth; otherwise the cloned balloon

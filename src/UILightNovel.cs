@@ -297,6 +297,8 @@ public class UILightNovel : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 
         var categoryParam = new UICategory.CategoryParam()
         {
+            StoryParams = storyList.ToArray(),
+            UserId = userId,
             CategoryName = recommendStories.name,
             HideSeeAll = true,
             SeeAll = () =>
@@ -304,6 +306,7 @@ public class UILightNovel : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
             },
             HideLoading = true
         };
+        Instantiate(recommendStoryTemplate, footerContainer).Setup(categoryParam);
 
         ScrollToTop();
     }

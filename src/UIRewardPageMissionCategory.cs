@@ -44,6 +44,7 @@ public class UIRewardPageMissionCategory : MonoBehaviour
             // deadline one hour ahead.
             var targetTime = DateTime.Now.AddMilliseconds(param.remainTime);
             timer.SetupTimer(CountdownTimerUI.TimerType.Full, targetTime, remainTimeText, "", "เหลือเวลาอีก");
+            timer.OnTimeout.AddListener(() => param.onExpiredTime?.Invoke());
         }
         
         if (infoBtn)

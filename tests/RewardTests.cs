@@ -110,7 +110,12 @@ public class RewardTests : ShopAndRewardsTest
         Assert.Equal(3, daily.Missions[1].Progression.Progress);
 
         Assert.StartsWith("00:00:0", daily.GetRemainTimeText());
-        StepUntil(() => daily.IsExpired);
+        var row = new GameObject("Category").AddComponent<UIRewardPageMissionCategory>();
+        LobbyNet.SetField(row, "timer", row.gameObject.AddComponent<CountdownTimerUI>());
+        LobbyNet.SetField(row, "remainTimeText", row.gameObject.AddComponent<UIText>());
+        var told = false;
+        row.Setup(new UIRewardPageMissionCategory.SetupParam { remainTime = daily.GetRemainTime(), onExpiredTime = () => told = true });
+        StepUntil(() => daily.IsExpired && told);
         Assert.Equal("--", daily.GetRemainTimeText());
 
         RecvMissions("weekly", 90090);

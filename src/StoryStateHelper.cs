@@ -128,10 +128,10 @@ public class StoryStateHelper
 
                         var newStoryRoomNode = new StoryRoomNode(type, title, label, feildName, theme, cost);
 
-                        // Add throws on a duplicate label, including two rooms with no label, both
-                        // keyed "".
-                        storyRoomLebel.Add(label, newStoryRoomNode);
-                        storyRoomIndex.Add(label, index);
+                        // A repeated label, such as two rooms with no label, both keyed "", keeps its
+                        // first room; later ones are only in storyNodeList.
+                        storyRoomLebel.TryAdd(label, newStoryRoomNode);
+                        storyRoomIndex.TryAdd(label, index);
                         storyNodeList.Add(newStoryRoomNode);
 
                         index++;

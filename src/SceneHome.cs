@@ -880,7 +880,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                     var currencyUnit = database.GetCurrencyUnit(GameType.CurrencyType.Ticket);
 
                     var checkpointDatas = new List<Checkpoint.CheckpointData>();
-                    var checkpoints = storyState.StoryCheckpoint.story_checkpoint;
+                    var checkpoints = storyState.StoryCheckpoint?.story_checkpoint ?? new CheckpointData[0];
                     Dictionary<string, int> map = new Dictionary<string, int>();
                     for (int i = 0; i < checkpoints.Length; ++i)
                     {
@@ -892,7 +892,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
                             map.Add(c.label, i);
                         }
                     }
-                    if (storyState.StoryCheckpoint.user_checkpoint != null)
+                    if (storyState.StoryCheckpoint?.user_checkpoint != null)
                     {
                         foreach (CheckpointData checkpoint in storyState.StoryCheckpoint.user_checkpoint)
                         {
@@ -3372,7 +3372,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
             }
         }
 
-        var favoriteCategoryData = new CategoryContent.FavoriteCategoryData(favorite.category_id, favorite.name, favorites.ToArray());
+        var favoriteCategoryData = new CategoryContent.FavoriteCategoryData(favorite?.category_id, favorite?.name ?? "", favorites.ToArray());
 
         // Ended stories are mapped the same way as favorites.
         var ends = new List<CategoryContent.StoryData>();
@@ -3384,7 +3384,7 @@ public class SceneHome : MonoBehaviour, ISceneStateReceiver<SceneHomeState>, ISc
             }
         }
 
-        var storyEndedCategoryData = new CategoryContent.FavoriteCategoryData(ended.category_id, ended.name, ends.ToArray());
+        var storyEndedCategoryData = new CategoryContent.FavoriteCategoryData(ended?.category_id, ended?.name ?? "", ends.ToArray());
 
         var checkpoint = gameState.GetCheckpoint();
         profileContent.SetupCategory(new UIProfile.CategoryParam

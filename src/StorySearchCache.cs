@@ -63,9 +63,8 @@ public class StorySearchCache
     /// </summary>
     public static void SaveHistory(string storyName, int storyId, string storyImage)
     {
-        // Values go in unescaped, so a name with a quote or backslash yields JSON that LoadHistory
-        // cannot parse.
-        string saveData = string.Format("{{\"name\":\"{0}\",\"id\":{1},\"image\":\"{2}\"}}", storyName, storyId, storyImage);
+        // A quote or backslash in the name is escaped, so LoadHistory can parse the entry.
+        string saveData = string.Format("{{\"name\":\"{0}\",\"id\":{1},\"image\":\"{2}\"}}", storyName.Replace("\\", "\\\\").Replace("\"", "\\\""), storyId, storyImage);
         string temp = saveData;
         bool needUpdateTop = false;
 

@@ -129,6 +129,8 @@ public class LobbyTests : EngineTest
         Assert.DoesNotContain("S5", StorySearchCache.LoadHistory(null).Select(d => d.name));
         StorySearchCache.ClearHistory();
         Assert.Empty(StorySearchCache.LoadHistory(null));
+        StorySearchCache.SaveHistory("Say \"Hi\" \\o/", 1, "img");
+        Assert.Equal("Say \"Hi\" \\o/", StorySearchCache.LoadHistory(null).Single().name);
     }
 
     [Fact]
@@ -272,6 +274,8 @@ public class LobbyTests : EngineTest
     {
         var request = new PacketReader(ApiTranslator.CreateRequestUnlockAllEpisodeCost(7));
         Assert.Equal((1124u, 7UL), (request.ReadUint16(), request.ReadVaryUlong()));
+        var episodes = new PacketReader(ApiTranslator.CreateRequestStoryEpisodes(300));
+        Assert.Equal((1118u, 300u), (episodes.ReadUint16(), episodes.ReadUint32()));
 
         (ulong story, ulong cost) got = default;
         var receiver = new DelegateReceiver();

@@ -156,6 +156,22 @@ public class StoryTests : EngineTest
     }
 
     [Fact]
+    public void LightNovelFooterRecommendsUpToThreeStories()
+    {
+        var novel = new GameObject("LightNovel").AddComponent<UILightNovel>();
+        var template = new GameObject("Recommend").AddComponent<UICategory>();
+        var stories = new GameObject("Stories").transform;
+        LobbyNet.SetField(template, "storyTemplate", new GameObject("Story"));
+        LobbyNet.SetField(template, "parent", stories);
+        LobbyNet.SetField(novel, "recommendStoryTemplate", template);
+        LobbyNet.SetField(novel, "footerContainer", new GameObject("Footer").transform);
+
+        var recommended = Enumerable.Range(1, 4).Select(i => new StoryPreview { story_id = (uint)i, name = "S" + i, update_status = "none" });
+        novel.AddRecommendStory(5, new StoryCategory { name = "More", story = recommended.ToArray() }, null, null);
+        Assert.Equal(3, stories.childCount);
+    }
+
+    [Fact]
     public void MalformedNovelEntriesTakeTheErrorPath()
     {
         var log = CaptureErrors();
@@ -218,6 +234,10 @@ public class StoryTests : EngineTest
 - novel: ep3b-file
   title: Three B
   label: ep3b
+- novel: extra1-file
+  title: Extra One
+- novel: extra2-file
+  title: Extra Two
 ");
         Directory.SetCurrentDirectory(Path.Combine(root, "a", "b"));
         var loader = new ToolAssetsLoader(new LocalDataLoader());
@@ -225,7 +245,7 @@ public class StoryTests : EngineTest
         var helper = new StoryStateHelper();
         List<StoryRoomNode> rooms = null;
         helper.LoadStory(loader, r => rooms = r);
-        Assert.Equal(new[] { "ep1", "ep2", "ep3a", "ep3b" }, rooms.Select(r => r.label));
+        Assert.Equal(new[] { "ep1", "ep2", "ep3a", "ep3b", "" }, rooms.Select(r => r.label));
         Assert.Equal(("chat", "ep2-file", "blue"), (rooms[1].type, rooms[1].fileName, rooms[1].theme));
         Assert.Equal((1u, 5u), (rooms[2].cost.type, rooms[2].cost.value));
         Assert.Equal("ep1", helper.GetStoryRoom().label);

@@ -230,14 +230,14 @@ public class StoryTests : EngineTest
   title: Three A
   label: ep3a
   cost: {type: diamond, value: 5}
-- ending: true
-- novel: ep3b-file
-  title: Three B
-  label: ep3b
 - novel: extra1-file
   title: Extra One
 - novel: extra2-file
   title: Extra Two
+- ending: true
+- novel: ep3b-file
+  title: Three B
+  label: ep3b
 ");
         Directory.SetCurrentDirectory(Path.Combine(root, "a", "b"));
         var loader = new ToolAssetsLoader(new LocalDataLoader());
@@ -245,7 +245,7 @@ public class StoryTests : EngineTest
         var helper = new StoryStateHelper();
         List<StoryRoomNode> rooms = null;
         helper.LoadStory(loader, r => rooms = r);
-        Assert.Equal(new[] { "ep1", "ep2", "ep3a", "ep3b", "" }, rooms.Select(r => r.label));
+        Assert.Equal(new[] { "ep1", "ep2", "ep3a", "", "ep3b" }, rooms.Select(r => r.label));
         Assert.Equal(("chat", "ep2-file", "blue"), (rooms[1].type, rooms[1].fileName, rooms[1].theme));
         Assert.Equal((1u, 5u), (rooms[2].cost.type, rooms[2].cost.value));
         Assert.Equal("ep1", helper.GetStoryRoom().label);
